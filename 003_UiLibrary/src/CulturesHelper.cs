@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Markup;
+using System.Windows.Resources;
+
+namespace UiLibrary
+{
+    /// <summary>
+    /// Swaps the culture resource dictionary inside the merged dictionary whose Source contains
+    /// "dictionary.xaml".
+    /// </summary>
+    public class CulturesHelper
+    {
+        private List<CultureInfo> m_oCultureInfoList = new List<CultureInfo>();
+
+        public CulturesHelper()
+        {
+        }
+
+        /// <summary>
+        /// Uses the saved culture from Singleton.strCulture.
+        /// </summary>
+        public static void UpdateCulture(System.Windows.Window obj)
+        {
+
+            List<ResourceDictionary> resourceDictionaryList = new List<ResourceDictionary>();
+
+            ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
+            // If no match is found, a fresh detached dictionary is cleared and filled, so the
+            // window does not change. A merged entry with a null Source throws outside the try.
+            foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
+            {
+                if (item.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                {
+                    ResourceDictionaryLanguageData = item;
+                    var e = item.MergedDictionaries.ToList();
+                    break;
+                }
+            }
+            // Clearing first means that if loading fails below, the window is left with no
+            // language strings.
+            ResourceDictionaryLanguageData.MergedDictionaries.Clear();
+
+            try
+            {
+                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
+                StreamResourceInfo gg = new StreamResourceInfo();
+                try
+                {
+                    // GetResourceStream throws when the culture file does not exist as a resource,
+                    // and the catch falls back to en-US. A null result instead fails at gg.Stream,
+                    // which the outer catch swallows.
+                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + Singleton.strCulture + ".xaml", UriKind.Absolute));
+
+                }
+                catch
+                {
+                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                }
+
+
+                XamlReader reader = new XamlReader();
+                // LoadAsync can return before the XAML is fully parsed. The dictionary is merged
+                // immediately and fills in as parsing continues.
+                ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
+            }
+            catch (Exception ex)
+            {
+
+
+            }
+        }
+        /// <summary>
+        /// The same as the Window overload, applied to a UserControl.
+        /// </summary>
+        public static void UpdateCulture(System.Windows.Controls.UserControl obj)
+        {
+
+            List<ResourceDictionary> resourceDictionaryList = new List<ResourceDictionary>();
+
+            ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
+            foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
+            {
+                if (item.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                {
+                    ResourceDictionaryLanguageData = item;
+                    var e = item.MergedDictionaries.ToList();
+                    break;
+                }
+            }
+            ResourceDictionaryLanguageData.MergedDictionaries.Clear();
+
+            try
+            {
+                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
+                StreamResourceInfo gg = new StreamResourceInfo();
+                try
+                {
+                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + Singleton.strCulture + ".xaml", UriKind.Absolute));
+
+                }
+                catch
+                {
+                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                }
+
+
+                XamlReader reader = new XamlReader();
+                ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
+            }
+            catch (Exception ex)
+            {
+
+
+            }
+        }
+        /// <summary>
+        /// Uses an explicit culture name instead of the saved one. This also ensures a CULTURE
+        /// folder exists next to the assembly; failures are ignored.
+        /// </summary>
+        public static void UpdateCulture(System.Windows.Window obj, string strCulture)
+        {
+            DirectoryInfo culturePath = new DirectoryInfo(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\CULTURE");
+
+            if (culturePath != null && !culturePath.Exists)
+            {
+                try
+                {
+                    culturePath.Create();
+                }
+                catch (Exception e)
+                {
+                }
+            }
+
+            List<ResourceDictionary> resourceDictionaryList = new List<ResourceDictionary>();
+
+            ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
+            foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
+            {
+                if (item.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                {
+                    ResourceDictionaryLanguageData = item;
+                    var e = item.MergedDictionaries.ToList();
+                    break;
+                }
+            }
+            ResourceDictionaryLanguageData.MergedDictionaries.Clear();
+            try
+            {
+                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
+                StreamResourceInfo gg = new StreamResourceInfo();
+                try
+                {
+                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
+
+                }
+                catch
+                {
+                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+
+                }
+
+
+                XamlReader reader = new XamlReader();
+                ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
+            }
+            catch (Exception ex)
+            {
+
+
+            }
+        }
+        /// <summary>
+        /// The UserControl counterpart of the explicit-culture overload.
+        /// </summary>
+        public static void UpdateCulture(System.Windows.Controls.UserControl obj, string strCulture)
+        {
+
+            DirectoryInfo culturePath = new DirectoryInfo(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\CULTURE");
+
+            if (culturePath != null && !culturePath.Exists)
+            {
+                try
+                {
+                    culturePath.Create();
+                }
+                catch (Exception e)
+                {
+
+                }
+            }
+
+            List<ResourceDictionary> resourceDictionaryList = new List<ResourceDictionary>();
+
+            ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
+            foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
+            {
+                if (item.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                {
+                    ResourceDictionaryLanguageData = item;
+                    var e = item.MergedDictionaries.ToList();
+                    break;
+                }
+            }
+            ResourceDictionaryLanguageData.MergedDictionaries.Clear();
+            try
+            {
+                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
+                StreamResourceInfo gg = new StreamResourceInfo();
+                try
+                {
+                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
+
+                }
+                catch
+                {
+                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+
+                }
+
+
+                XamlReader reader = new XamlReader();
+                ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
+            }
+            catch (Exception ex)
+            {
+
+
+            }
+        }
+    }
+}

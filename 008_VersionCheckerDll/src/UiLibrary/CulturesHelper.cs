@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+
+using System.Linq;
+using System.Windows.Controls;
+using System.Windows;
+using System.Windows.Resources;
+using System.IO;
+using System.Globalization;
+using System.Reflection;
+
+namespace UiLibrary
+{
+    public class CulturesHelper
+    {
+	    public CulturesHelper()
+        {
+
+        }
+        static string strCulture = Convert.ToString(System.Globalization.CultureInfo.CurrentCulture);
+
+        private List<System.Globalization.CultureInfo> m_oCultureInfoList = new List<System.Globalization.CultureInfo>();
+
+        public static void UpdateCulture(System.Windows.Window obj)
+        {
+            List<ResourceDictionary> oList2 = new List<ResourceDictionary>();
+            ResourceDictionary oDict2 = new ResourceDictionary();
+
+            foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
+            {
+                if (rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                {
+                    oDict2 = rdDictionary;
+                    List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
+                    break;
+                }
+            }
+
+            oDict2.MergedDictionaries.Clear();
+
+            try
+            {
+                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
+                StreamResourceInfo StreamInfo = new StreamResourceInfo();
+                try
+                {
+                    StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
+                }
+                catch
+                {
+                    StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                }
+                System.Windows.Markup.XamlReader xamlReader = new System.Windows.Markup.XamlReader();
+
+                ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
+
+                oDict2.MergedDictionaries.Add(dict);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        public static void UpdateCulture(UserControl obj)
+        {
+            List<ResourceDictionary> oList2 = new List<ResourceDictionary>();
+            ResourceDictionary oDict2 = new ResourceDictionary();
+
+            foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
+            {
+                if (rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                {
+                    oDict2 = rdDictionary;
+                    List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
+                    break;
+                }
+            }
+
+            oDict2.MergedDictionaries.Clear();
+
+            try
+            {
+                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
+                StreamResourceInfo StreamInfo = new StreamResourceInfo();
+                try
+                {
+                    StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
+                }
+                catch
+                {
+                    StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                }
+
+                System.Windows.Markup.XamlReader xamlReader = new System.Windows.Markup.XamlReader();
+                ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
+
+                oDict2.MergedDictionaries.Add(dict);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        public static void UpdateCulture(System.Windows.Window obj, string strCulture)
+        {
+            DirectoryInfo oDic = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\CULTURE");
+
+            if(oDic != null && !oDic.Exists)
+            {
+                try
+                {
+                    oDic.Create();
+                }
+                catch { }
+            }
+
+            List<ResourceDictionary> oList2 = new List<ResourceDictionary>();
+            ResourceDictionary oDict2 = new ResourceDictionary();
+
+            foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
+            {
+                if (rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                {
+                    oDict2 = rdDictionary;
+                    List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
+                    break;
+                }
+            }
+
+            oDict2.MergedDictionaries.Clear();
+
+            try
+            {
+                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
+                StreamResourceInfo StreamInfo = new StreamResourceInfo();
+                try
+                {
+                    StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
+                }
+                catch
+                {
+                    StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                }
+                System.Windows.Markup.XamlReader xamlReader = new System.Windows.Markup.XamlReader();
+
+                ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
+
+                oDict2.MergedDictionaries.Add(dict);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        public static void UpdateCulture(UserControl obj, string strCulture)
+        {
+            DirectoryInfo oDic = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\CULTURE");
+
+            if(oDic != null && !oDic.Exists)
+            {
+                try
+                {
+                    oDic.Create();
+                }
+                catch { }
+            }
+
+            List<ResourceDictionary> oList2 = new List<ResourceDictionary>();
+            ResourceDictionary oDict2 = new ResourceDictionary();
+
+            foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
+            {
+                if (rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                {
+                    oDict2 = rdDictionary;
+                    List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
+                    break;
+                }
+            }
+
+            oDict2.MergedDictionaries.Clear();
+
+            try
+            {
+                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
+                StreamResourceInfo StreamInfo = new StreamResourceInfo();
+                try
+                {
+                    StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
+                }
+                catch
+                {
+                    StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                }
+
+                System.Windows.Markup.XamlReader xamlReader = new System.Windows.Markup.XamlReader();
+                ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
+
+                oDict2.MergedDictionaries.Add(dict);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.CodeDom.Compiler;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace VersionCheckerDll
+{
+	/// <summary>
+	/// Interaction logic for Loading.xaml
+	/// </summary>
+	public partial class Loading : Window
+	{
+		public Loading()
+		{
+			// Loads the XAML and assigns UpdateText, so status text works only afterwards.
+			this.InitializeComponent();
+		}
+	}
+}
