@@ -90,6 +90,13 @@ namespace Device
         
 
         /// <summary>
+        /// PCI限制
+        /// </summary>
+        public struct PciLimit
+        {
+        }
+
+        /// <summary>
         /// USB限制
         /// </summary>
         public struct UsbLimit

@@ -4,7 +4,7 @@ using System.Linq;
 using IDevice;
 using System.Reflection;
 using DeviceTool;
-using Compatiblity;
+using static Device.Compatiblity;
 
 namespace Device
 {

@@ -21,13 +21,13 @@ namespace DeviceTool
         }
     }
 
-    public class Tool
+    public static class Tool
     {
         //////////加截读取产品专用图边档获取/////////
         /// <summary>
         /// 從DLL中嵌入的資源，加載目標OS產品機種圖片Byte
         /// </summary>
-        public static bool GetEmbeddedResourceByte(Assembly assmbly, out byte[] _byteArray, string file)
+        public static bool GetEmbeddedResourceByte(this Assembly assmbly, out byte[] _byteArray, string file)
         {
             // Gives the out parameter a value before anything can throw; on failure the caller
             // gets this one-byte array along with false.
@@ -47,7 +47,7 @@ namespace DeviceTool
             return false;
         }
         //////////加載Dll內嵌的清單檔案/////////
-        public static Stream GetEmbeddedStream(Assembly assmbly, string fileName)
+        public static Stream GetEmbeddedStream(this Assembly assmbly, string fileName)
         {
             Stream oReturnStream = null;
             string inamespaceName = "";
