@@ -8,7 +8,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Threading;
 using Microsoft.Win32;
-using HCControlLibrary;
 
 
 namespace UiLibrary

@@ -1,6 +1,5 @@
 using System.Windows;
 using UiLibrary;
-using UiLibrary.WINDOW;
 using UiLibrary.VIEWMODEL;
 using System.Windows.Controls;
 using System.Xml.Serialization;

@@ -1,4 +1,3 @@
-using HCControlLibrary;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using HCControlLibrary;
 using System.Windows;
 using System.Windows.Controls;
 using UiLibrary.VIEWMODEL;

@@ -13,52 +13,110 @@ namespace UiLibrary.VIEWMODEL
     /// </summary>
     public class DeviceItemViewModel : ViewModelBase
     {
+        #region Private Variables
+        /// <summary>
+        /// 设备名称（通用）
+        /// </summary>
         private string m_strDeviceNameGlobal = "";          
+        /// <summary>
+        /// 设备名称（日文）
+        /// </summary>
         private string m_strDeviceNameJp = "";
         private string m_strDeviceProductName = "";
         private string m_strDeviceProductUrl = "";
         private Version m_DeviceDllVersion = new Version();
         private BitmapImage m_oDeviceImage = new BitmapImage();
         private int m_nDeviceResult = -1;
+        /**是否选中 此设备的检查*/
         private bool m_bSelectDevice = false;
+        /// <summary>
+        /// 设备是否已选中
+        /// </summary>
         private bool m_bIsAnalyzeSelect = false;
         /// <summary>
         /// Maps detection keys to pass flags. A missing key means the test did not run for this
         /// device.
         /// </summary>
         private Dictionary<string, Boolean> m_DetectResult = new Dictionary<string, bool>();
+        /// <summary>
+        /// CPU点数相关测试是否通过
+        /// </summary>
         private bool m_bCpuPointTestPass = false;
         private bool m_bCpuTestExist = false;
+        /// <summary>
+        /// CPU测试结果
+        /// </summary>
         private int m_nCpuTestResultType = -1;
 
+        /// <summary>
+        /// 显卡点数相关测试是否通过
+        /// </summary>
         private bool m_bVgaPointTestPass = false;
         private bool m_bVgaTestExist = false;
+        /// <summary>
+        /// Vga性能对比检测结果
+        /// </summary>
         private int m_nVgaTestResultType = -1;
+        /// <summary>
+        /// 内存大小相关测试是否通过
+        /// </summary>
         private bool m_bMemorySizeTestPass = false;
         private bool m_bMemorySizeTestExist = false;
 
+        /// <summary>
+        /// 内存单双通道速度相关测试是否通过
+        /// </summary>
         private bool m_bMemoryCopyTestPass = false;
         private bool m_bMemoryCopyTestExist = false;
+        /// <summary>
+        /// USB3.0兼容性测试是否通过
+        /// </summary>
         private bool m_bUsb30CompatibilityTestPass = false;
         private bool m_bUsb30CompatibilityTestExist = false;
+        /// <summary>
+        /// USB3.0兼容性结果
+        /// </summary>
         private int m_nUsb30CompatibilityTestResultType = -1;
 
+        /// <summary>
+        /// 主板兼容性测试通过否
+        /// </summary>
         private bool m_bMotherBoardCompatibilityTestPass = false;
         private bool m_bMotherBoardCompatibilityTestExist = false;
+        /// <summary>
+        /// 主板兼容性测试结果
+        /// </summary>
         private int m_nMotherBoardCompatibilityTestResultType = -1;
 
+        /// <summary>
+        /// 操作系统检查是否通过
+        /// </summary>
         private bool m_bOsInfoTestPass = false;
         private bool m_bOsInfoTestExist = false;
+        /// <summary>
+        /// 操作系统测试结果
+        /// </summary>
         private int m_nOsInfoTestResultType = -1;
+        /// <summary>
+        /// PCType检查是否通过
+        /// </summary>
         private bool m_bPcTypeTestPass = false;
         private bool m_bPcTypeTestExist = false;
+        /// <summary>
+        /// 结果显示列表
+        /// </summary>
         private ObservableCollection<DeviceResultRecommand> m_DeviceResultRecomandList = new ObservableCollection<DeviceResultRecommand>();
+        #endregion // end region[private variables]
 
         public ResultListControl resultListItem=null;
 
+        #region ctor[构造函数]
         /// <summary>
+        /// ctor[构造函数]
         /// Blank or whitespace names keep the empty default.
         /// </summary>
+        /// <param name="globalName">产品名称</param>
+        /// <param name="JpName">日文产品名称</param>
         public DeviceItemViewModel(string globalName, string JpName)
         {
             if (!string.IsNullOrWhiteSpace(globalName))
@@ -70,6 +128,9 @@ namespace UiLibrary.VIEWMODEL
                 m_strDeviceNameJp = JpName;
             }
         }
+        #endregion
+
+        #region Device相关绑定
 
         /// <summary>
         /// Always the global name, independent of the current culture.
@@ -88,6 +149,10 @@ namespace UiLibrary.VIEWMODEL
             OnPropertyChanged("strDeviceName");
         }
 
+        /// <summary>
+        /// 系机名称
+        /// </summary>
+        /** @{Device名字*/
         public string strDeviceName
         {
             get
@@ -104,6 +169,10 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 仕様:国が指定しているHDCP機器の名称
+        /// </summary>
+        /** @{Device的名称*/
         public string strDeviceProductName
         {
             get
@@ -117,6 +186,10 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 仕様:捜しているHDCP機器の製品ページのURL
+        /// </summary>
+        /** @{Device产品地址*/
         public string strDeviceProductUrl
         {
             get
@@ -129,7 +202,12 @@ namespace UiLibrary.VIEWMODEL
                 OnPropertyChanged("strDeviceProductUrl");
             }
         }
+        /** @}*/
 
+        /// <summary>
+        /// Device劢态库版本
+        /// </summary>
+        /** @{Device动态库版本号*/
         public Version DeviceDllVersion
         {
             get
@@ -142,7 +220,11 @@ namespace UiLibrary.VIEWMODEL
                 OnPropertyChanged("DeviceDllVersion");
             }
         }
+        /** @}*/
 
+        /// <summary>
+        /// 设备是否已选中
+        /// </summary>
         public bool bSelectDevice
         {
             get
@@ -162,6 +244,10 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 设备图标
+        /// </summary>
+        /** @{设备图标*/
         public BitmapImage oDeviceImage
         {
             get
@@ -174,7 +260,12 @@ namespace UiLibrary.VIEWMODEL
                 OnPropertyChanged("oDeviceImage");
             }
         }
+        /** @}*/
 
+        /// <summary>
+        /// 设备校验结果
+        /// </summary>
+        /** @{设备检查结果*/
         public int nDeviceResult
         {
             get
@@ -192,6 +283,7 @@ namespace UiLibrary.VIEWMODEL
         }
 
         /// <summary>
+        /// 获取设备的图标
         /// 0 is done, 1 is warning, 2 is error and 3 is info. Any other value, including the
         /// initial -1 before detection, shows the warning icon.
         /// </summary>
@@ -222,6 +314,11 @@ namespace UiLibrary.VIEWMODEL
                 return strDeviceStateImage;
             }
         }
+        /** @}*/
+
+        /// <summary>
+        /// 设备是否已选中
+        /// </summary>
         public bool bIsAnalyzeSelect
         {
             get
@@ -234,8 +331,13 @@ namespace UiLibrary.VIEWMODEL
                 OnPropertyChanged("bIsAnalyzeSelect");
             }
         }
- 
+        #endregion
 
+        #region Device 校验结果相关的变量
+
+        /// <summary>
+        /// 全部校验结果
+        /// </summary>
         public Dictionary<string,Boolean> DetectResult
         {
             get
@@ -251,6 +353,9 @@ namespace UiLibrary.VIEWMODEL
                 OnPropertyChanged("DetectResult");
             }
         }
+        /// <summary>
+        /// CPU点数关联测试是否通过
+        /// </summary>
         public bool bCpuPointTestPass
         {
             get
@@ -264,6 +369,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// CPU点数关联测试是否存在
+        /// </summary>
         public bool bCpuTestExist
         {
             get
@@ -277,6 +385,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// CPU测试的结果类型
+        /// </summary>
         public int nCpuTestResultType
         {
             get
@@ -290,6 +401,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 显卡点数关联测试是否通过
+        /// </summary>
         public bool bVgaPointTestPass
         {
             get
@@ -303,6 +417,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 显卡点数关联测试是否存在
+        /// </summary>
         public bool bVgaTestExist
         {
             get
@@ -316,6 +433,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 显卡板测试的结果类型
+        /// </summary>
         public int nVgaTestResultType
         {
             get
@@ -329,6 +449,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 内存大小相关测试是否通过
+        /// </summary>
         public bool bMemorySizeTestPass
         {
             get
@@ -342,6 +465,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 内存大小相关测试存在
+        /// </summary>
         public bool bMemorySizeTestExist
         {
             get
@@ -354,6 +480,9 @@ namespace UiLibrary.VIEWMODEL
                 OnPropertyChanged("bMemorySizeTestExist");
             }
         }
+        /// <summary>
+        /// 内存单双通道速度相关测试是否通过
+        /// </summary>
         public bool bMemoryCopyTestPass
         {
             get
@@ -367,6 +496,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 内存单双通道速度相关测试是否存在
+        /// </summary>
         public bool bMemoryCopyTestExist
         {
             get
@@ -379,6 +511,9 @@ namespace UiLibrary.VIEWMODEL
                 OnPropertyChanged("bMemoryCopyTestExist");
             }
         }
+        /// <summary>
+        /// USB3.0兼容性是否通过
+        /// </summary>
         public bool bUsb30CompatibilityTestPass
         {
             get
@@ -392,6 +527,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// USB3.0兼容性是否存存在
+        /// </summary>
         public bool bUsb30CompatibilityTestExist
         {
             get
@@ -405,6 +543,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// Usb3.0兼容性测试结果
+        /// </summary>
         public int nUsb30CompatibilityTestResultType
         {
             get
@@ -418,6 +559,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 主板兼容性测试是否通过
+        /// </summary>
         public bool bMotherBoardCompatibilityTestPass
         {
             get
@@ -431,6 +575,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 主板兼容性测试是否存在
+        /// </summary>
         public bool bMotherBoardCompatibilityTestExist
         {
             get
@@ -444,6 +591,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 主板兼容性测试结果类型
+        /// </summary>
         public int nMotherBoardCompatibilityTestResultType
         {
             get
@@ -457,6 +607,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 操作系统检查是否通过
+        /// </summary>
         public bool bOsInfoTestPass
         {
             get
@@ -470,6 +623,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 操作系统检查是否存在
+        /// </summary>
         public bool bOsInfoTestExist
         {
             get
@@ -483,6 +639,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// 操作系统检查类型
+        /// </summary>
         public int nOsInfoTestResultType
         {
             get
@@ -496,6 +655,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// PcType检查是否通过
+        /// </summary>
         public bool bPcTypeTestPass
         {
             get
@@ -509,6 +671,9 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        /// <summary>
+        /// PCType检查是否存在
+        /// </summary>
         public bool bPcTypeTestExist
         {
             get
@@ -522,6 +687,13 @@ namespace UiLibrary.VIEWMODEL
             }
         }
 
+        #endregion
+
+        #region Device 结果相关处理
+
+        /// <summary>
+        /// Device的检查结果列表
+        /// </summary>
         public ObservableCollection<DeviceResultRecommand> DeviceResultRecomandList
         {
             get
@@ -538,6 +710,7 @@ namespace UiLibrary.VIEWMODEL
         }
 
         /// <summary>
+        /// 显示结果
         /// Rebuilds the advice list from DetectResult in the fixed order CPU, graphics, memory
         /// copy, memory size, USB 3.0, motherboard, OS and Thunderbolt, and sets the per-category
         /// flags and nDeviceResult. In an entry, nState 2 means pass and 0 means fail, which is the
@@ -552,6 +725,8 @@ namespace UiLibrary.VIEWMODEL
             // list control, so the old entries disappear while the new ones are built.
             this.DeviceResultRecomandList = null;
 
+            #region CPU点数关联测试
+            //Cpu相关测试有：猫户对比-高分辨率、猫户对比-低分辨率、猫户对比-显卡厂商-低分辨率
             //CPU性能检测 CPU时是否存在CPU性能测试
             bool b4KPointTestPass = false;
             bool b4KPointTestExist = false;
@@ -565,11 +740,20 @@ namespace UiLibrary.VIEWMODEL
             bool bCompatibilityPointTestPass = false;
             bool bCompatibilityPointTestExist = false;
             bCompatibilityPointTestExist = this.DetectResult.TryGetValue("CpuPoint_DisplaycardManufacturer_1080", out bCompatibilityPointTestPass);
+            /*测试存在条件：1.   高分辨率对比结果存在
+                            2.  低分辨率对比-Displaycard厂商对比结果存在
+                            3.  低分辨率对比结果存在
+             */
             bCpuTestExist = b4KPointTestExist || b1080PointTestExist || bCompatibilityPointTestExist;
+            /*测试结果：如果高分辨率结果存在，取该结果为准
+                      如果高分辨率结果不存在，低分辨率结果存在，取低分辨率结果为准
+                      如果高分辨率结果不存在，低分辨率结果不存在，低分辨率-Displaycard厂商结果存在，取该结果为准
+             */
             // The 4K result decides when its key is present; the 1080 result counts only when
             // there is no 4K key. A passing compatibility point overrides both. For example, 4K
             // present and false with the compatibility point true gives a pass.
             bCpuPointTestPass = (b4KPointTestPass && b4KPointTestExist) || (!b4KPointTestExist && b1080PointTestExist && b1080PointTestPass) || (bCompatibilityPointTestExist && bCompatibilityPointTestPass);
+            /*显示信息*/
             if (bCpuTestExist)
             {
                 DeviceResultRecommand oDeviceResultRecommand_Cpu = new DeviceResultRecommand();
@@ -602,8 +786,12 @@ namespace UiLibrary.VIEWMODEL
                 DeviceResultRecomandList.Add(oDeviceResultRecommand_Cpu);
             }
             //CPU性能检测 CPU时否存在 CPU性能测试 End
+            #endregion
 
+            /*显卡点数关联测试*/
+            #region Vga点数测试
             //显卡性能检测 显卡是否存在显卡性能测试
+            //Vga相关的测试有：高分辨率对比、低分辨率
             bool bVgaPointTestPass4K = false;
             bool bVgaPointTestExist4K = false;
             bVgaPointTestExist4K = this.DetectResult.TryGetValue("DisplayPoint_4K", out bVgaPointTestPass4K);
@@ -638,6 +826,7 @@ namespace UiLibrary.VIEWMODEL
                 || (!bVgaPointTestExist4K && bVgaPointTestExist1080 && bVgaPointTestPass1080 && bVgaIsNvidiaPointTestExist && !bVgaIsNvidiaPointTestPass && bVgaIsNvidiaPointTestExistCanDecode && !bVgaIsNvidiaPointTestPassCanDecode && bVgaIsNvidia1030PointTestExist && bVgaIsNvidia1030PointTestPass && bVgaIsNvidia1030PointTestExistCanDecode && bVgaIsNvidia1030PointTestPassCanDecode);
             // Set only on a failure: 2 when a 4K key exists, 1 when only a 1080 key exists. Unlike
             // the USB type, it is not reset here, so otherwise it keeps its earlier value.
+            //如果不通过，获取是哪个测试不通过
             if (!bVgaPointTestPass)
             {
                 if (bVgaPointTestExist4K)
@@ -649,6 +838,7 @@ namespace UiLibrary.VIEWMODEL
                     nVgaTestResultType = 1;
                 }
             }
+            /*显示信息*/
             if (bVgaTestExist)
             {
                 // The hardware-encoding entry wins over the ordinary graphics entry. It is chosen
@@ -689,7 +879,13 @@ namespace UiLibrary.VIEWMODEL
                 }
             }
             //显卡性能检测 显卡是否存在显卡性能测试 End        
+            #endregion
+
+            /*内存大小关联测试*/
+            #region Memory相关测试
             //内存性能检测 内存时是否存在内存性能测试
+            //内存测试有：内存复制速度测试、内存大小测试
+            //内存复制速度测试 项目有：4k60、4k30、1080p60、1080p30
             bool bMemoryCopySpeedTestPass4K60Hz = false;
             bool bMemoryCopySpeedTestPass4K60HzExist = false;
             bMemoryCopySpeedTestPass4K60HzExist = this.DetectResult.TryGetValue("MemoryCopySpeed_4K60", out bMemoryCopySpeedTestPass4K60Hz);
@@ -702,10 +898,12 @@ namespace UiLibrary.VIEWMODEL
             bool bMemoryCopySpeedTestPass1080P30 = false;
             bool bMemoryCopySpeedTestExist30  = false;
             bMemoryCopySpeedTestExist30 = this.DetectResult.TryGetValue("MemoryCopySpeed_1080P30", out bMemoryCopySpeedTestPass1080P30);
+            //内存大小测试
             bool bRamSizeTestPass = false;
             bool bRamSizeTestExist = false;
             bRamSizeTestExist = this.DetectResult.TryGetValue("RamSize", out bRamSizeTestPass);
             // The memory-size test passes only when RamSize is present and true.
+            /*测试是否通过*/
             bMemorySizeTestPass = bRamSizeTestPass && bRamSizeTestExist;
             bMemorySizeTestExist = bRamSizeTestExist;
             bMemoryCopyTestExist = (bMemoryCopySpeedTestPass4K60HzExist || bMemoryCopySpeedTestPass4K30HzExist || bMemoryCopySpeedTestExist60 || bMemoryCopySpeedTestExist30);
@@ -719,6 +917,9 @@ namespace UiLibrary.VIEWMODEL
                     && bMemoryCopySpeedTestPass1080P60 && bMemoryCopySpeedTestExist60) ||
                     (!bMemoryCopySpeedTestPass4K60HzExist && !bMemoryCopySpeedTestPass4K30HzExist 
                     && !bMemoryCopySpeedTestExist60 && bMemoryCopySpeedTestPass1080P30 && bMemoryCopySpeedTestExist30));
+            /*UI显示*/
+
+            /*内存速度显示*/
             if (bMemoryCopyTestExist)
             {
                 //添加是否 双通道测试结果
@@ -733,6 +934,7 @@ namespace UiLibrary.VIEWMODEL
                 }
                 DeviceResultRecomandList.Add(oDeviceResultRecommand_MemoryCopy);
             }
+            /*内存大小UI显示*/
             if (bMemorySizeTestExist)
             {
                 //添加是否8G内存测试结果
@@ -749,7 +951,11 @@ namespace UiLibrary.VIEWMODEL
             }
 
             //内存性能检测 内存时是否存在内存性能测试 End
+            #endregion
+
+            #region USb相关测试
             //USB3.0兼容性检测 USB3.0兼容性是否存在USB3.0兼容性测试
+            //UsbTest测试包括(usb2.0兼容性测试-ok，usb兼容性测试等，usb兼容性测试-黑名单)
             bool bIsUsb30Compatible = false;
             bool bIsUsb30CompatibleExist = false;
             bIsUsb30CompatibleExist = this.DetectResult.TryGetValue("Usb30Info_Compatible", out bIsUsb30Compatible);
@@ -762,14 +968,17 @@ namespace UiLibrary.VIEWMODEL
             bool bIsUsb30WhiteList = false;
             bool bIsUsb30WhiteListExist = false;
             bIsUsb30WhiteListExist = this.DetectResult.TryGetValue("Usb30Info_WhiteList", out bIsUsb30WhiteList);
+            /*测试是否通过*/
             // A true compatible flag or a true whitelist flag passes; the blacklist never vetoes a
             // pass.
             bUsb30CompatibilityTestPass = (bIsUsb30Compatible && bIsUsb30CompatibleExist) 
                 || (bIsUsb30WhiteListExist && bIsUsb30WhiteList);                                               //TRUE 通过 FALSE 未通过
+            /*测试是否存在*/
             // Any of the four USB keys makes the category exist, even when none of them can make
             // it pass.
             bUsb30CompatibilityTestExist = (bIsUsb30WhiteListExist || bIsUsb30BlackListExist 
                 || bIsUsb30DriverNeedUpdateExist || bIsUsb30CompatibleExist);                                   //TRUE 存在 FALSE 不存在
+            /*测试结果分类，1表示驱动需要更新，0表示兼容性问题，-1表示兼容性（未知原因）*/
             // Reset on every run. It becomes 1 when the USB 3.0 controller is compatible and a
             // driver update is needed, and 0 when no update is needed. The blacklist check runs
             // afterwards and overrides it: true forces 0, and false sets -1 even if a driver
@@ -786,6 +995,7 @@ namespace UiLibrary.VIEWMODEL
             {
                 nUsb30CompatibilityTestResultType = bIsUsb30BlackList ? 0 : -1;
             }
+            /*显示信息*/
             if (bUsb30CompatibilityTestExist)
             {
                 DeviceResultRecommand oDeviceResultRecommand_Usb30 = new DeviceResultRecommand();
@@ -815,6 +1025,16 @@ namespace UiLibrary.VIEWMODEL
                 DeviceResultRecomandList.Add(oDeviceResultRecommand_Usb30);
             }
             //USB3.0兼容性检测 USB3.0兼容性是否存在USB3.0兼容性测试 End
+            #endregion
+
+            #region 主板兼容性相关测试
+            /*主板兼容性相关测试包括：
+             AMD+DG-AMD-黑名单
+             AMD+DG-AMD-白名单
+             第一个数字小于3+U600-Intel
+             常规-AMD
+             常规-Intel
+            */
             //AMD主板兼容性检测 AMD主板兼容性是否存在AMD主板兼容性测试
             bool bIsAmdMoherBoardType = false;
             bool bIsAmdMoherBoardTypeExist = false;
@@ -829,14 +1049,23 @@ namespace UiLibrary.VIEWMODEL
             bool bIsMoherBoardPointWhiteList = false;
             bool bIsMoherBoardPointWhiteListExist = false;
             bIsMoherBoardPointWhiteListExist = this.DetectResult.TryGetValue("MotherBoardInfo_WhiteList", out bIsMoherBoardPointWhiteList);
+            //如果是Intel平台，获取是否低于3.6G
             bool bIp670Or660PointTestExist = false;
             bool bCPUIsGreatThan6000PointTestPass = false;
             bIp670Or660PointTestExist = this.DetectResult.TryGetValue("IsIntelCpuLowerThanI3_6000_1080", out bCPUIsGreatThan6000PointTestPass);
+            /*是否存在测试
+             存在条件：1.AmdDg存在   2.Amd存在   3.AmdBlack存在  4.AmdWhite存在
+            */
             //AMD兼容性是否存在“AMD主板兼容性测试”为TRUE
             bMotherBoardCompatibilityTestExist = (bIsMoherBoardPointBlackListExist || bIsMoherBoardPointWhiteListExist 
                     || bIsAmdMoherBoardPointTestExist || bIsAmdMoherBoardTypeExist);
+            /*是否通过测试
+              Amd情况，如果amd dg是黑名单，返回有木板兼容性问题；如果amdDg不存在，但是amd是黑名单，返回有主板兼容性问题；如果都不存在，返回没有主板兼容性问题。-歧视对待
+              Intel情况，如果一代数小于3+U600系列，返回没有兼容性问题；否则为常规Intel，返回没有兼容性问题
+            */
             //AMD兼容性是否通过的标志位 “AMD主板兼容性测试”为TRUE
             bMotherBoardCompatibilityTestPass = (bIsMoherBoardPointWhiteList && bIsMoherBoardPointWhiteListExist ); //白名单优先级最高
+            //PS：为了方便进行测试结果的处理，新定义一个变量来表示过问题不同等级问题定义如下：0表示有兼容性问题，1表示适度有兼容性问题和2表示没有兼容性问题
             if (bMotherBoardCompatibilityTestPass)
             {
                 if (bIsMoherBoardPointBlackListExist && bIsMoherBoardPointBlackList)
@@ -861,6 +1090,7 @@ namespace UiLibrary.VIEWMODEL
                     || (bIsAmdMoherBoardPointTestExist && bIsAmdMoherBoardPointTestPass && bIsAmdMoherBoardTypeExist && bIsAmdMoherBoardType))
                 {
                     nMotherBoardCompatibilityTestResultType = 2;
+                    //inte平台特殊处理，如果大于3.6g主频适度通过
                     bMotherBoardCompatibilityTestPass = true;
                 }
                 else
@@ -868,10 +1098,12 @@ namespace UiLibrary.VIEWMODEL
                     nMotherBoardCompatibilityTestResultType = 0;
                 }
             }
+            //显示界面处理
             if (bMotherBoardCompatibilityTestExist)
             {
                 DeviceResultRecommand oDeviceResultRecommand_AmdMotherBoard = new DeviceResultRecommand();
                 oDeviceResultRecommand_AmdMotherBoard.TestTitle = Singleton.mainWindow.TryFindResource("LAB_TEST_MOTHERBOARD") as string;
+                //不通过情况下，类型为1属于适度问题
                 oDeviceResultRecommand_AmdMotherBoard.nState = bMotherBoardCompatibilityTestPass ? 2 : nMotherBoardCompatibilityTestResultType == 1 ? 3 : 0;
                 if (!bMotherBoardCompatibilityTestPass && nMotherBoardCompatibilityTestResultType == 1)
                 {
@@ -892,6 +1124,16 @@ namespace UiLibrary.VIEWMODEL
                 DeviceResultRecomandList.Add(oDeviceResultRecommand_AmdMotherBoard);
             }
             //AMD主板兼容性检测 AMD主板兼容性是否存在AMD主板兼容性测试 End
+            #endregion
+
+            /*
+             操作系统检查测试包括：
+             StandAloneModeAllow
+             PcType
+             OsInfoCheck
+             */
+
+            #region 操作系统相关测试
             //操作系统检测 操作系统兼容性是否存在操作系统兼容性测试
             bool bOS64BitTestPass = false;
             bool bOS64BitTestExist = false;
@@ -910,7 +1152,9 @@ namespace UiLibrary.VIEWMODEL
             bool bPcTypeIpcTestPass = false;
             bool bPcTypeIpcTestExist = false;
             bPcTypeIpcTestExist = this.DetectResult.TryGetValue("PcType", out bPcTypeIpcTestPass);
+            /*是否存在测试判断*/
             bPcTypeTestExist = bPcTypeIpcTestExist;
+            /*是否通过测试判断*/
             // A missing PcType key counts as a pass.
             bPcTypeTestPass = !bPcTypeIpcTestExist || (bPcTypeIpcTestExist && bPcTypeIpcTestPass);
             bOsInfoTestExist = (bOS64BitTestExist || bBit64ExcuTestExist);
@@ -923,6 +1167,7 @@ namespace UiLibrary.VIEWMODEL
             int nUvcType = (!(bTestOsInfoExist && bTestOsInfo) && !(bIsUVCOperaSysAllowExist && bIsUVCOperaSysAllow)) ? 0 : 1;//USB COM连接时 该OS不支持时 通过但是附加一个提示信息
             nOsInfoTestResultType = nUvcType;
             //增加PcType的兼容性测试，结合“操作系统是否64位的测试”给出最终的结果
+            /*显示信息*/
             if (bOsInfoTestExist || bPcTypeTestExist)
             {
                 DeviceResultRecommand oDeviceResultRecommand_OSInfo = new DeviceResultRecommand();
@@ -939,6 +1184,7 @@ namespace UiLibrary.VIEWMODEL
                 {
                     // One of these two always applies when the OS check failed: either bIsX64 is
                     // false, or oOsInfo_ENUM is missing or false.
+                    //特殊的处理，先检查位数，再检查兼容性
                     if (bBit64ExcuTestExist && !bBit64ExcuTestPass)             //操作系统不是64位操作系统
                     {
                         oDeviceResultRecommand_OSInfo.TestDes = Singleton.mainWindow.TryFindResource("LAB_TEST_OS") as string;
@@ -951,16 +1197,20 @@ namespace UiLibrary.VIEWMODEL
                     }
                     if (nOsInfoTestResultType == 0)
                     {
+                        //Wpf新增逻辑，以后方便配置
                         oDeviceResultRecommand_OSInfo.Advice.Add(Singleton.mainWindow.TryFindResource("LAB_TEST_DETIAL_OS_DIFF_FAIL") as string);
                     }
                     else if (nOsInfoTestResultType == 1)
                     {
+                        //Wpf新增逻辑，以后方便配置
                         oDeviceResultRecommand_OSInfo.Advice.Add(Singleton.mainWindow.TryFindResource("LAB_TEST_DETIAL_OS_DIFF_WITH_UVC") as string);
                     }
                 }
                 DeviceResultRecomandList.Add(oDeviceResultRecommand_OSInfo);
             }
             //操作系统检测 操作系统兼容性是否存在操作系统兼容性测试 End
+            #endregion
+
             //Thunderbolt兼容性检测 Thunderbolt兼容性是否存在Thunderbolt兼容性测试
             bool bIsBestThunderboltDock = false;
             bool bIsRightThunderboltDock = false;
@@ -1025,6 +1275,17 @@ namespace UiLibrary.VIEWMODEL
             }
             //Thunderbolt兼容性检测 Thunderbolt兼容性是否存在Thunderbolt兼容性测试 End
 
+            #region 最终结果判定
+
+            //通过条件，系机类型，显卡兼容性，内存兼容性，USB连通性均存在情况的时候，测试通过
+            //系统类型测试存在且通过
+            //OS测试存在且通过
+            //主板兼容性存在且通过
+            //USB35Gbps测速通道存在且通过
+            //内存兼容性存在且通过
+            //内存大小存在且通过
+            //Vga兼容性存在且通过
+            //Cpu兼容性存在且通过
             int nNewDeviceResult = -1;
             if (((!bPcTypeTestExist || (bPcTypeTestExist&&bPcTypeTestPass)) && (!bOsInfoTestExist || (bOsInfoTestExist && bOsInfoTestPass)) &&
                 (!bMotherBoardCompatibilityTestExist || (bMotherBoardCompatibilityTestExist && bMotherBoardCompatibilityTestPass )) &&
@@ -1045,6 +1306,7 @@ namespace UiLibrary.VIEWMODEL
                 (!bCpuTestExist || (bCpuTestExist && !bCpuPointTestPass)) &&
                 (bIsThunderboltTestExist ? (bIsNoSupportThunderboltDock || bIsNoOnePCInfo) : true)))
             {
+                //失败条件，存在的测试全部失败。
                 //整体均未通过 全部显示红色
                 nNewDeviceResult = 2;
             }
@@ -1056,6 +1318,7 @@ namespace UiLibrary.VIEWMODEL
                 (!bCpuTestExist || (bCpuTestExist && bCpuPointTestPass)) &&
                 (bIsThunderboltTestExist ? (bIsRightThunderboltDock || bIsErrorThunderboltDock) : true)))
             {
+                //适度通过的条件（需要确认项目），1.系改适合，
                 //整体未通过 全部显示橙色
                 nNewDeviceResult = 3;
             }
@@ -1066,6 +1329,7 @@ namespace UiLibrary.VIEWMODEL
             // The icon state is raised before the list setter refreshes the result list control.
             nDeviceResult = nNewDeviceResult;
             this.DeviceResultRecomandList = DeviceResultRecomandList;
+            #endregion
 
             // WPF controls must be created on the dispatcher thread, and this method can run from
             // the DetectResult setter on any thread. Invoke blocks until the control exists, or
@@ -1083,5 +1347,6 @@ namespace UiLibrary.VIEWMODEL
                 }
                 ));
         }
+        #endregion
     }
 }

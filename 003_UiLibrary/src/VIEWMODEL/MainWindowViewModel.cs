@@ -4,12 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using DeviceProject;
-using HCChartLibrary;
-using HCModelLibrary;
-using HCODMLibrary;
-using UiLibrary.MODULE;
-using UiLibrary.VIEW;
 
 namespace UiLibrary.VIEWMODEL
 {
