@@ -1,4 +1,4 @@
-using DisplayCardPoint;
+using static PlatformAbility.DisplayCardPoint;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
