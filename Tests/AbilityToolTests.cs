@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Linq;
-using Microsoft.Win32;
 using PlatformAbility;
 using Xunit;
 using static PlatformAbility.DisplayCardPoint;
@@ -16,9 +13,6 @@ namespace Tests
     /// </summary>
     public class AbilityToolTests : IDisposable
     {
-        static readonly string s_strFile = Path.Combine(Path.GetTempPath(), "pccheck-ability-machine.xml");
-        const string OS_KEY = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion";
-
         const string GTX = @"<Win32_VideoController><Name>NVIDIA GeForce GTX 1070</Name><AdapterCompatibility>NVIDIA</AdapterCompatibility><PNPDeviceID>PCI\VEN_10DE</PNPDeviceID></Win32_VideoController>";
         const string UHD = @"<Win32_VideoController><Name>Intel(R) UHD Graphics 630</Name><AdapterCompatibility>Intel Corporation</AdapterCompatibility><PNPDeviceID>PCI\VEN_8086</PNPDeviceID></Win32_VideoController>";
         const string GTX_ROW = @"NVIDIA GeForce GTX 1070/NVIDIA/PCI\VEN_10DE";
@@ -27,22 +21,6 @@ namespace Tests
         {
             Environment.SetEnvironmentVariable("PCCHECK_MACHINE", null);
             Environment.SetEnvironmentVariable("PCCHECK_HWENCODER", null);
-            File.Delete(s_strFile);
-        }
-
-        /// <summary>
-        /// Points PCCHECK_MACHINE at the sample PC, with the root\CIMV2 instances given here in place of the
-        /// sample's instances of their classes, and the classes in strDrop left out.
-        /// </summary>
-        static void Machine(string strInstances, params string[] strDrop)
-        {
-            XDocument oDoc = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample-machine.xml"));
-            XElement oCimv2 = oDoc.Root.Elements("Namespace").First(x => (string)x.Attribute("Path") == @"root\CIMV2");
-            List<XElement> oNew = XElement.Parse("<x>" + strInstances + "</x>").Elements().ToList();
-            oCimv2.Elements().Where(x => strDrop.Contains(x.Name.LocalName) || oNew.Any(y => y.Name == x.Name)).Remove();
-            oCimv2.Add(oNew);
-            oDoc.Save(s_strFile);
-            Environment.SetEnvironmentVariable("PCCHECK_MACHINE", s_strFile);
         }
 
         static string Element(string strClass, string strProperty, string strValue)
@@ -58,7 +36,7 @@ namespace Tests
         [Fact]
         public void SamplePcReadsAsThePartsAskIt()
         {
-            Machine("");
+            TestHost.Machine("");
             Assert.Equal("Intel(R) Core(TM) i7-8700K CPU @ 3.70GHz", AbilityTool.GetCpuName());
             Assert.Equal(16, AbilityTool.GetMemoryGbSize());
             Assert.False(AbilityTool.IsNoteBook());
@@ -73,7 +51,7 @@ namespace Tests
         public void IsNoteBookByChassisThenBattery(string strCodes, string strBatteryClass, bool bExpected)
         {
             string strItems = string.Concat(strCodes.Split(',').Select(x => "<Item>" + x + "</Item>"));
-            Machine("<Win32_SystemEnclosure><ChassisTypes Type='uint16[]'>" + strItems + "</ChassisTypes></Win32_SystemEnclosure>"
+            TestHost.Machine("<Win32_SystemEnclosure><ChassisTypes Type='uint16[]'>" + strItems + "</ChassisTypes></Win32_SystemEnclosure>"
                 + (strBatteryClass == "" ? "" : Element(strBatteryClass, "Name", "Internal Battery")));
             Assert.Equal(bExpected, AbilityTool.IsNoteBook());
         }
@@ -83,7 +61,7 @@ namespace Tests
         [InlineData("", "Win32_Processor", "Name")]                                        // no processor: the wanted name comes back
         public void GetCpuNameEdges(string strInstances, string strDrop, string strExpected)
         {
-            Machine(strInstances, strDrop);
+            TestHost.Machine(strInstances, strDrop);
             Assert.Equal(strExpected, AbilityTool.GetCpuName());
         }
 
@@ -92,7 +70,7 @@ namespace Tests
         [InlineData("", 0)]
         public void GetMemoryGbSizeSumsTheModules(string strCapacities, double dExpected)
         {
-            Machine(string.Concat(strCapacities.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => "<Win32_PhysicalMemory><Capacity Type='uint64'>" + x + "</Capacity></Win32_PhysicalMemory>")), "Win32_PhysicalMemory");
+            TestHost.Machine(string.Concat(strCapacities.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => "<Win32_PhysicalMemory><Capacity Type='uint64'>" + x + "</Capacity></Win32_PhysicalMemory>")), "Win32_PhysicalMemory");
             Assert.Equal(dExpected, AbilityTool.GetMemoryGbSize());
         }
 
@@ -103,7 +81,7 @@ namespace Tests
         [InlineData(GTX + "<Win32_VideoController><AdapterCompatibility>Intel Corporation</AdapterCompatibility></Win32_VideoController>", "", GTX_ROW)]   // a nameless controller is dropped
         public void GetDisplayCardNameListJoinsControllersAndDisplayConfiguration(string strInstances, string strDrop, string strExpected)
         {
-            Machine(strInstances, strDrop);
+            TestHost.Machine(strInstances, strDrop);
             Assert.Equal(strExpected, Cards(AbilityTool.GetDisplayCardNameList()));
         }
 
@@ -116,64 +94,10 @@ namespace Tests
         [InlineData("", "Win32_VideoController,Win32_DisplayConfiguration", "", false)]
         public void StartGetDisplayCardInfoCompletesTheRawList(string strInstances, string strDrop, string strExpected, bool bExpected)
         {
-            Machine(strInstances, strDrop.Split(','));
+            TestHost.Machine(strInstances, strDrop.Split(','));
             DisplayCardPoint oDisplayCardPoint = new DisplayCardPoint(AbilityTool.GetDisplayCardNameList());
             Assert.Equal(bExpected, oDisplayCardPoint.StartGetDisplayCardInfo());
             Assert.Equal(strExpected, Cards(oDisplayCardPoint.oResultList));
-        }
-
-        /// <summary>
-        /// Writes the OS key of Mono's registry from "Name=value;..." ('#' before a number makes a DWORD;
-        /// null: no key), runs GetOsInfo and puts the key back as it was.
-        /// </summary>
-        static OsInfo OsInfoWith(string strValues)
-        {
-            Dictionary<string, object> oSaved = null;
-            using (RegistryKey oOld = Registry.LocalMachine.OpenSubKey(OS_KEY))
-            {
-                oSaved = oOld?.GetValueNames().ToDictionary(x => x, x => oOld.GetValue(x));
-            }
-            try
-            {
-                Registry.LocalMachine.DeleteSubKeyTree(OS_KEY, false);
-                if (strValues != null)
-                {
-                    using (RegistryKey oKey = Registry.LocalMachine.CreateSubKey(OS_KEY))
-                    {
-                        foreach (string[] pair in strValues.Split(';').Select(x => x.Split('=')))
-                        {
-                            oKey.SetValue(pair[0], pair[1].StartsWith("#") ? (object)int.Parse(pair[1].Substring(1)) : pair[1]);
-                        }
-                    }
-                }
-                return AbilityTool.GetOsInfo();
-            }
-            finally
-            {
-                Registry.LocalMachine.DeleteSubKeyTree(OS_KEY, false);
-                if (oSaved != null)
-                {
-                    using (RegistryKey oKey = Registry.LocalMachine.CreateSubKey(OS_KEY))
-                    {
-                        foreach (KeyValuePair<string, object> kv in oSaved)
-                        {
-                            oKey.SetValue(kv.Key, kv.Value);
-                        }
-                    }
-                }
-                // no key before: no empty parents left behind
-                for (string strKey = OS_KEY; oSaved == null && (strKey = strKey.Substring(0, Math.Max(0, strKey.LastIndexOf('\\')))) != "";)
-                {
-                    using (RegistryKey oKey = Registry.LocalMachine.OpenSubKey(strKey))
-                    {
-                        if (oKey == null || oKey.SubKeyCount > 0 || oKey.ValueCount > 0)
-                        {
-                            break;
-                        }
-                    }
-                    Registry.LocalMachine.DeleteSubKey(strKey);
-                }
-            }
         }
 
         [Theory]
@@ -185,7 +109,7 @@ namespace Tests
         [InlineData("CurrentVersion=5.1;ProductName=Microsoft Windows XP Professional;CSDVersion=Service Pack 3", OS_ENUM.Other, "Microsoft Windows XP Professional")]
         public void GetOsInfoNamesTheVersion(string strValues, OS_ENUM eExpected, string strExpected)
         {
-            OsInfo oInfo = OsInfoWith(strValues);
+            OsInfo oInfo = TestHost.WithOsKey(strValues, AbilityTool.GetOsInfo);
             Assert.Equal(eExpected, oInfo.eTag);
             Assert.Equal(strExpected, oInfo.strOsFormatName);
             Assert.Null(oInfo.strException);
@@ -195,7 +119,7 @@ namespace Tests
         [Fact]
         public void GetOsInfoWithoutTheKeyIsOther()
         {
-            OsInfo oInfo = OsInfoWith(null);
+            OsInfo oInfo = TestHost.WithOsKey(null, AbilityTool.GetOsInfo);
             Assert.Equal(OS_ENUM.Other, oInfo.eTag);
             Assert.Null(oInfo.strOsFormatName);
             Assert.NotNull(oInfo.strException);

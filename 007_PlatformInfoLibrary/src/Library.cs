@@ -10,7 +10,6 @@ using System.Management.Automation;
 using System.ServiceProcess;
 using System.Text.RegularExpressions;
 using UsbInfoDll;
-using NativeUsbLib;
 using Microsoft.Win32;
 using PciInfoLibrary;
 using PlatformAbility;
@@ -1089,33 +1088,33 @@ namespace PlatformInfoLibrary
         public static HOST_CTRL_MFG GetUsbManufacturer(string strUsbId)
         {
             // Vendor tests run in order and the first match wins; the ID is lower-cased, so
-            // matching ignores case. Unmatched IDs give eMFG_OTHER, and a null ID throws
+            // matching ignores case. Unmatched IDs give Unknown, and a null ID throws
             // NullReferenceException.
-            HOST_CTRL_MFG mfg = HOST_CTRL_MFG.eMFG_OTHER;
+            HOST_CTRL_MFG mfg = HOST_CTRL_MFG.Unknown;
             string strNewUsbId = strUsbId.ToLower();
             if (strNewUsbId.Contains("ven_8086"))
             {
-                mfg = HOST_CTRL_MFG.eMFG_INTEL;
+                mfg = HOST_CTRL_MFG.Intel;
             }
             else if (strNewUsbId.Contains("ven_1b21"))
             {
-                mfg = HOST_CTRL_MFG.eMFG_ASMEDIA;
+                mfg = HOST_CTRL_MFG.ASMedia;
             }
             else if (strNewUsbId.Contains("ven_1022"))
             {
-                mfg = HOST_CTRL_MFG.eMFG_AMD;
+                mfg = HOST_CTRL_MFG.AMD;
             }
             else if (strNewUsbId.Contains("ven_1106"))
             {
-                mfg = HOST_CTRL_MFG.eMFG_VIA;
+                mfg = HOST_CTRL_MFG.VIA;
             }
             else if (strNewUsbId.Contains("ven_1912") || strNewUsbId.Contains("ven_1033"))
             {
-                mfg = HOST_CTRL_MFG.eMFG_NEC;
+                mfg = HOST_CTRL_MFG.Renesas;
             }
             else if (strNewUsbId.Contains("ven_1b73"))
             {
-                mfg = HOST_CTRL_MFG.eMFG_FRESCO;
+                mfg = HOST_CTRL_MFG.Fresco;
             }
 
             return mfg;
@@ -1463,7 +1462,7 @@ namespace PlatformInfoLibrary
                 }
                 else
                 {
-                    for (int i = 1; i < nodes.Count; i++)
+                    for (int i = 0; i < nodes.Count; i++)
                     {
                         if (node.info.Parent.ToLower().Contains(nodes[i].info.InstanceId.ToLower()))
                         {

@@ -212,11 +212,33 @@ namespace System.Management
             return new ManagementBaseObject(Namespace, "__PARAMETERS");
         }
 
-        /// <summary>No method body runs here: the out-parameters carry ReturnValue 0 (success).</summary>
+        /// <summary>
+        /// Win32_PnPEntity.GetDeviceProperties answers from the instance's DEVPKEY_* properties: one
+        /// Win32_PnPDeviceProperty per asked key, without Data when the device lacks it. No other
+        /// method body runs here: the out-parameters carry ReturnValue 0 (success).
+        /// </summary>
         public ManagementBaseObject InvokeMethod(string methodName, ManagementBaseObject inParameters, InvokeMethodOptions options)
         {
             ManagementBaseObject oOut = new ManagementBaseObject(Namespace, "__PARAMETERS");
             oOut["ReturnValue"] = 0u;
+            if (methodName == "GetDeviceProperties" && ClassPath.ClassName == "Win32_PnPEntity")
+            {
+                PropertyData oKeys = inParameters == null ? null : inParameters.Properties.Find("devicePropertyKeys");
+                List<ManagementBaseObject> oList = new List<ManagementBaseObject>();
+                foreach (string strKey in (oKeys == null ? null : oKeys.Value as string[]) ?? new string[0])
+                {
+                    ManagementBaseObject oProperty = new ManagementBaseObject(Namespace, "Win32_PnPDeviceProperty");
+                    oProperty["KeyName"] = strKey;
+                    oProperty["DeviceID"] = Properties.Find("DeviceID")?.Value;
+                    PropertyData p = Properties.Find(strKey);
+                    if (p != null)
+                    {
+                        oProperty["Data"] = p.Value;
+                    }
+                    oList.Add(oProperty);
+                }
+                oOut["deviceProperties"] = oList.ToArray();
+            }
             return oOut;
         }
     }

@@ -1,9 +1,4 @@
 using System.Management;
-using System.Management.Automation;
-using System.Windows.Threading;
-using Parameter;
-using PlatformAbility.PlatformAbility;
-using UsbInfoDll;
 
 namespace PlatformInfoLibrary.ThunderboltDetect
 {
