@@ -2,7 +2,6 @@ using Ionic.Zip;
 using JasonLibrary;
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
