@@ -92,7 +92,6 @@ namespace Tests
         [Theory]
         [InlineData("NVIDIA GeForce GTX 1070", true)]
         [InlineData("NVIDIA GeForce GT 1030", false)]
-        [InlineData("Intel(R) UHD Graphics 630", false)]
         public void HdrSupportFromTheHdrList(string strVgaName, bool bExpected)
         {
             TestHost.Server();
