@@ -260,6 +260,18 @@ namespace Tests
         }
 
         [Fact]
+        public void PackageDownloadFetchesAgainOverAnEmptyLeftover()
+        {
+            // an interrupted download left an empty file: it is not taken as the complete package
+            UpdateServer.Server oServer = TestHost.Server();
+            string strFile = Path.Combine(Path.GetTempPath(), "pccheck-test-package.zip");
+            File.WriteAllBytes(strFile, new byte[0]);
+            object[] oArgs = { "http://127.0.0.1:" + oServer.nPort + "/", strFile, 0.0, 0.0 };
+            Assert.True((bool)typeof(DllList).Assembly.GetType("VersionCheckerDll.Tools").GetMethod("DownLoadBinFile").Invoke(null, oArgs));
+            Assert.Equal("OK", File.ReadAllText(strFile));
+        }
+
+        [Fact]
         public void JsonControlReadsTheServerLists()
         {
             // unquoted names as in VersionChecker's sample; DllInfo.version is a property setter

@@ -28,15 +28,13 @@ namespace UiLibrary
 
             foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
             {
-                if (rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                if (rdDictionary.Source != null && rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     oDict2 = rdDictionary;
                     List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
                     break;
                 }
             }
-
-            oDict2.MergedDictionaries.Clear();
 
             try
             {
@@ -54,6 +52,8 @@ namespace UiLibrary
 
                 ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
 
+                // Cleared only once the new culture is loaded, so a failure keeps the old strings.
+                oDict2.MergedDictionaries.Clear();
                 oDict2.MergedDictionaries.Add(dict);
             }
             catch (Exception ex)
@@ -68,15 +68,13 @@ namespace UiLibrary
 
             foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
             {
-                if (rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                if (rdDictionary.Source != null && rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     oDict2 = rdDictionary;
                     List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
                     break;
                 }
             }
-
-            oDict2.MergedDictionaries.Clear();
 
             try
             {
@@ -94,6 +92,8 @@ namespace UiLibrary
                 System.Windows.Markup.XamlReader xamlReader = new System.Windows.Markup.XamlReader();
                 ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
 
+                // Cleared only once the new culture is loaded, so a failure keeps the old strings.
+                oDict2.MergedDictionaries.Clear();
                 oDict2.MergedDictionaries.Add(dict);
             }
             catch (Exception ex)
@@ -119,15 +119,13 @@ namespace UiLibrary
 
             foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
             {
-                if (rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                if (rdDictionary.Source != null && rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     oDict2 = rdDictionary;
                     List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
                     break;
                 }
             }
-
-            oDict2.MergedDictionaries.Clear();
 
             try
             {
@@ -145,6 +143,8 @@ namespace UiLibrary
 
                 ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
 
+                // Cleared only once the new culture is loaded, so a failure keeps the old strings.
+                oDict2.MergedDictionaries.Clear();
                 oDict2.MergedDictionaries.Add(dict);
             }
             catch (Exception ex)
@@ -170,15 +170,13 @@ namespace UiLibrary
 
             foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
             {
-                if (rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                if (rdDictionary.Source != null && rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     oDict2 = rdDictionary;
                     List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
                     break;
                 }
             }
-
-            oDict2.MergedDictionaries.Clear();
 
             try
             {
@@ -196,6 +194,8 @@ namespace UiLibrary
                 System.Windows.Markup.XamlReader xamlReader = new System.Windows.Markup.XamlReader();
                 ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
 
+                // Cleared only once the new culture is loaded, so a failure keeps the old strings.
+                oDict2.MergedDictionaries.Clear();
                 oDict2.MergedDictionaries.Add(dict);
             }
             catch (Exception ex)

@@ -75,7 +75,8 @@ namespace VersionCheckerDll
                                 {
                                     oFileStream.Write(oBuffer, 0, bytesize);
                                     dSendBytes += bytesize;
-                                    dFilePersent = (int)((dSendBytes / dFileSize) * 100);
+                                    // No content length (-1): the share is unknown.
+                                    if (dFileSize > 0) dFilePersent = (int)((dSendBytes / dFileSize) * 100);
 
                                     Thread.Sleep(12);
                                 }
@@ -203,7 +204,7 @@ namespace VersionCheckerDll
                 if (oFile != null && oFile.Exists)
                 {
                     double dizeSize = oFile.Length;
-                    bReturnValue = dizeSize == dTotalSize || dizeSize == 0 || dTotalSize == 0 || false;
+                    bReturnValue = dizeSize == dTotalSize || dTotalSize == 0 || false;
                 }
             }
             catch { }

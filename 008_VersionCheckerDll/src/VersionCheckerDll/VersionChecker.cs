@@ -148,11 +148,6 @@ namespace VersionCheckerDll
                     if ((oCurrentUiVersion == null && oUiDll != null) ||
                         (oUiDll != null && oCurrentUiVersion != null && oCurrentUiVersion < oUiDll.oVersion))
                     {
-                        //删除UiDll里的所有文件
-                        DirectoryInfo oUiDllDic = new DirectoryInfo(CurrentDirectoryInfo.FullName + "\\" + "UiDll");
-
-                        foreach (FileInfo oUiFile in oUiDllDic.GetFiles()) oUiFile.Delete();
-
                         //判断UiDll是否需要升级
                         if ((oCurrentUiVersion == null && oUiDll != null) ||
                             (oUiDll != null && oCurrentUiVersion != null && oCurrentUiVersion < oUiDll.oVersion))
@@ -191,10 +186,6 @@ namespace VersionCheckerDll
                     if ((oCurrentDeviceCtrlVersion == null && oDeviceController != null) ||
                         (oDeviceController != null && oCurrentDeviceCtrlVersion != null && oCurrentDeviceCtrlVersion < oDeviceController.oVersion))
                     {
-                        //删除DeviceControll里的所有文件
-                        DirectoryInfo oDeviceCtrlDic = new DirectoryInfo(CurrentDirectoryInfo.FullName + "\\" + "DeviceController");
-                        foreach (FileInfo oUiFile in oDeviceCtrlDic.GetFiles()) oUiFile.Delete();
-
                         //升级DeviceController
                         bReturnValue = UpdateDll(oDeviceController, CurrentDirectoryInfo.FullName, "DeviceController", true, false, bIsTestMode);
 
@@ -223,18 +214,13 @@ namespace VersionCheckerDll
                                oDllList.FirstOrDefault(y => y.oVersion == oDllList.Max(x => x.oVersion));
 
 
-                    //获取Device版本文件
-                    Version oCurrentDevicePackVersion = new Version(File.ReadAllText(CurrentDirectoryInfo.FullName +
-                                                                                    "\\DeviceController\\DeviceDll\\Version.config"));
+                    //获取Device版本文件（没有时为null，即尚未安装）
+                    string strVersionConfig = CurrentDirectoryInfo.FullName + "\\DeviceController\\DeviceDll\\Version.config";
+                    Version oCurrentDevicePackVersion = File.Exists(strVersionConfig) ? new Version(File.ReadAllText(strVersionConfig)) : null;
 
                     if ((oCurrentDevicePackVersion == null && oDeviceDll != null) ||
                         (oDeviceDll != null && oCurrentDevicePackVersion != null && oCurrentDevicePackVersion < oDeviceDll.oVersion))
                     {
-                        //删除DeviceDll里的所有文件
-                        DirectoryInfo oDeviceDic = new DirectoryInfo(CurrentDirectoryInfo.FullName + "\\DeviceController\\DeviceDll");
-
-                        foreach (FileInfo file in oDeviceDic.GetFiles()) file.Delete();
-
                         //升级DeviceDll
                         bReturnValue = UpdateDll(oDeviceDll, CurrentDirectoryInfo.FullName + "\\DeviceController", "DeviceDll", true, false, bIsTestMode);
                     }
@@ -257,7 +243,10 @@ namespace VersionCheckerDll
 
                 if (bIsTestMode || Tools.DownLoadBinFile(strFinalServiceUrl + info.path, strExtractPath + "\\" + DllName + ".zip", ref dHaveDownLoadSize, ref dDownloadSize))
                 {
-                    Tools.CheckFileSizeIsCorrect(double.Parse(info.size), strExtractPath + "\\" + DllName + ".zip");
+                    if (!Tools.CheckFileSizeIsCorrect(double.Parse(info.size), strExtractPath + "\\" + DllName + ".zip"))
+                    {
+                        throw new InvalidDataException("Package size differs from the module list: " + info.path);
+                    }
 
                     using (ZipFile zip = ZipFile.Read(strExtractPath + "\\" + DllName + ".zip"))
                     {
@@ -297,6 +286,8 @@ namespace VersionCheckerDll
                             }
                             catch { }
                         }
+                        //删除旧的文件：新包已下载且可读取后才删除
+                        foreach (FileInfo oOldFile in new DirectoryInfo(strExtractPath + "\\" + DllName).GetFiles()) oOldFile.Delete();
                         zip.ExtractAll(strExtractPath, ExtractExistingFileAction.OverwriteSilently);
                     }
 
@@ -304,9 +295,9 @@ namespace VersionCheckerDll
                     {
                         File.Delete(strExtractPath + "\\" + DllName + ".zip");
                     }
-                }
 
-                bReturnValue = true;
+                    bReturnValue = true;
+                }
             }
             catch (Exception ex)
             {
