@@ -32,19 +32,16 @@ namespace UiLibrary
 
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
             // If no match is found, a fresh detached dictionary is cleared and filled, so the
-            // window does not change. A merged entry with a null Source throws outside the try.
+            // window does not change. A merged entry with a null Source is passed over.
             foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
             {
-                if (item.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     ResourceDictionaryLanguageData = item;
                     var e = item.MergedDictionaries.ToList();
                     break;
                 }
             }
-            // Clearing first means that if loading fails below, the window is left with no
-            // language strings.
-            ResourceDictionaryLanguageData.MergedDictionaries.Clear();
 
             try
             {
@@ -68,6 +65,8 @@ namespace UiLibrary
                 // LoadAsync can return before the XAML is fully parsed. The dictionary is merged
                 // immediately and fills in as parsing continues.
                 ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                // Cleared only once the new culture is loaded, so a failure keeps the old strings.
+                ResourceDictionaryLanguageData.MergedDictionaries.Clear();
                 ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
             }
             catch (Exception ex)
@@ -87,14 +86,13 @@ namespace UiLibrary
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
             foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
             {
-                if (item.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     ResourceDictionaryLanguageData = item;
                     var e = item.MergedDictionaries.ToList();
                     break;
                 }
             }
-            ResourceDictionaryLanguageData.MergedDictionaries.Clear();
 
             try
             {
@@ -113,6 +111,8 @@ namespace UiLibrary
 
                 XamlReader reader = new XamlReader();
                 ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                // Cleared only once the new culture is loaded, so a failure keeps the old strings.
+                ResourceDictionaryLanguageData.MergedDictionaries.Clear();
                 ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
             }
             catch (Exception ex)
@@ -145,14 +145,13 @@ namespace UiLibrary
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
             foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
             {
-                if (item.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     ResourceDictionaryLanguageData = item;
                     var e = item.MergedDictionaries.ToList();
                     break;
                 }
             }
-            ResourceDictionaryLanguageData.MergedDictionaries.Clear();
             try
             {
                 Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
@@ -171,6 +170,8 @@ namespace UiLibrary
 
                 XamlReader reader = new XamlReader();
                 ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                // Cleared only once the new culture is loaded, so a failure keeps the old strings.
+                ResourceDictionaryLanguageData.MergedDictionaries.Clear();
                 ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
             }
             catch (Exception ex)
@@ -204,14 +205,13 @@ namespace UiLibrary
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
             foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
             {
-                if (item.Source.ToString().ToLower().Contains("dictionary.xaml"))
+                if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     ResourceDictionaryLanguageData = item;
                     var e = item.MergedDictionaries.ToList();
                     break;
                 }
             }
-            ResourceDictionaryLanguageData.MergedDictionaries.Clear();
             try
             {
                 Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
@@ -230,6 +230,8 @@ namespace UiLibrary
 
                 XamlReader reader = new XamlReader();
                 ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                // Cleared only once the new culture is loaded, so a failure keeps the old strings.
+                ResourceDictionaryLanguageData.MergedDictionaries.Clear();
                 ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
             }
             catch (Exception ex)

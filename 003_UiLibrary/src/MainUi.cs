@@ -20,8 +20,7 @@ namespace UiLibrary
             // The culture is settled before anything else, so every later read of
             // Singleton.strCulture sees the normalized value.
             UpdateInitCulture();
-            // This is never set to true, so InitAp always returns false. Any exception ends the
-            // process instead of returning.
+            // Set once every step has run. Any exception ends the process instead of returning.
             bool _bIsSuccess = false;
             try
             {
@@ -95,6 +94,7 @@ namespace UiLibrary
                     Singleton.mainWindowViewModel.bIsDesktop = !PlatformAbility.AbilityTool.IsNoteBook();
                 }))
                 { IsBackground = true }.Start();
+                _bIsSuccess = true;
             }
             catch (Exception ex)
             {
@@ -138,9 +138,9 @@ namespace UiLibrary
             {
                 Singleton.strCulture = Convert.ToString(System.Globalization.CultureInfo.CurrentCulture);
             }
-            // Culture names such as "zh-CHT" map to "zh-TW". Any other "zh" name without CHT or TW
-            // maps to "zh-CN". All other values are left as they are.
-            if (Singleton.strCulture.Contains("zh") && Singleton.strCulture.Contains("CHT"))
+            // Traditional Chinese names such as "zh-CHT", "zh-HK" and "zh-MO" map to "zh-TW". Any other
+            // "zh" name without TW maps to "zh-CN". All other values are left as they are.
+            if (Singleton.strCulture.Contains("zh") && (Singleton.strCulture.Contains("CHT") || Singleton.strCulture.Contains("HK") || Singleton.strCulture.Contains("MO")))
             {
                 Singleton.strCulture = "zh-TW";
                 return;
@@ -179,7 +179,7 @@ namespace UiLibrary
             }
             catch (Exception ex)
             {
-
+                Tool.LogToFileWithTime("[MainUi][GetDeviceController] " + ex.Message);
             }
 
             return _DeviceController;

@@ -126,7 +126,7 @@ namespace UiLibrary
               Singleton.mainWindowViewModel.bIsBusy = true;
               
               // Controller reports can only raise the bar, through UpdateProcessBarDetect.
-              Singleton.DeviceController.CallBackPersent_GetDetect += UpdateProcessBarDetect;
+              Singleton.DeviceController.CallBackPersent_GetDetect = UpdateProcessBarDetect;
               Singleton.mainWindowViewModel.strBusyText = Singleton.mainWindow.TryFindResource("LAB_CALCULATING") as string;
               // bIsFinished is set once StartDetect returns, whether it succeeded or not.
               oStartDetectThread = new Thread(
@@ -174,7 +174,7 @@ namespace UiLibrary
                   Singleton.DeviceController.CallBackPersent_GetDetect = null;
                  
                   Singleton.mainWindowViewModel.nProgressNumber = 0;
-                  Singleton.DeviceController.CallBackPersent_GetResult += UpdateProcessBarDetect;
+                  Singleton.DeviceController.CallBackPersent_GetResult = UpdateProcessBarDetect;
                   // bIsFinished is reused for the result thread, so it must be reset before that
                   // thread starts.
                   bIsFinished = false;

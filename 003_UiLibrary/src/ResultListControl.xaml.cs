@@ -429,6 +429,7 @@ namespace UiLibrary
                 Storyboard s = this.TryFindResource("DetialFadeOut") as Storyboard;
                 // Children are cleared on completion instead of up front, so the details stay
                 // visible while they fade.
+                s.Completed -= S_Completed;   // the storyboard is shared: one handler at a time
                 s.Completed += S_Completed;
                 s.Begin();
             }
@@ -462,6 +463,7 @@ namespace UiLibrary
                 // TimeSpan(0,0,0,0,200) is 200 ms.
                 s.BeginTime = new TimeSpan(0, 0, 0, 0, 200);
                 // Once the fade-in completes, the panel height is set to 30.
+                s.Completed -= S_Completed1;
                 s.Completed += S_Completed1;
                 s.Begin();
             }

@@ -59,9 +59,10 @@ namespace UiLibrary
             {
                 lock (m_lock)
                 {
-                    if (!Directory.Exists(Directory.GetCurrentDirectory() + @"\LOG"))
+                    // The folder of the file resolved at first use, even if the working directory changed since.
+                    if (!Directory.Exists(Path.GetDirectoryName(strDebugLogFilePath)))
                     {
-                        Directory.CreateDirectory(Directory.GetCurrentDirectory() + @"\LOG");
+                        Directory.CreateDirectory(Path.GetDirectoryName(strDebugLogFilePath));
                     }
 
                     using (StreamWriter w = File.AppendText(strDebugLogFilePath))

@@ -766,7 +766,7 @@ namespace UiLibrary.VIEWMODEL
                       如果高分辨率结果不存在，低分辨率结果存在，取低分辨率结果为准
                       如果高分辨率结果不存在，低分辨率结果不存在，低分辨率-Displaycard厂商结果存在，取该结果为准
              */
-            bCpuPointTestPass = (bCpuLevel60 && bCpuLevel60Exist) || (!bCpuLevel60Exist && bCpuLevel30Exist && bCpuLevel30) || (bCpuLevel30ForDisplaycardManufacturerExist && bCpuLevel30ForDisplaycardManufacturer);
+            bCpuPointTestPass = (bCpuLevel60 && bCpuLevel60Exist) || (!bCpuLevel60Exist && bCpuLevel30Exist && bCpuLevel30) || (!bCpuLevel60Exist && !bCpuLevel30Exist && bCpuLevel30ForDisplaycardManufacturerExist && bCpuLevel30ForDisplaycardManufacturer);
 
 
             /*显示信息*/
@@ -780,7 +780,7 @@ namespace UiLibrary.VIEWMODEL
                 // Entry state uses 2 for pass and 0 for fail. This is the reverse of the overall
                 // nDeviceResult codes, where 0 is success and 2 is failure.
                 newItem.nState = bCpuPointTestPass ? 2 : 0;
-                // Messages follow 4K, 1080, then manufacturer order. With the OR above, a passing
+                // Messages follow 4K, 1080, then manufacturer order. With the precedence above, a passing
                 // entry can still carry a failure message and advice.
                 if (bCpuLevel60Exist && !bCpuLevel60)
                 {

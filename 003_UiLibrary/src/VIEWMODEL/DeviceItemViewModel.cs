@@ -750,9 +750,8 @@ namespace UiLibrary.VIEWMODEL
                       如果高分辨率结果不存在，低分辨率结果不存在，低分辨率-Displaycard厂商结果存在，取该结果为准
              */
             // The 4K result decides when its key is present; the 1080 result counts only when
-            // there is no 4K key. A passing compatibility point overrides both. For example, 4K
-            // present and false with the compatibility point true gives a pass.
-            bCpuPointTestPass = (b4KPointTestPass && b4KPointTestExist) || (!b4KPointTestExist && b1080PointTestExist && b1080PointTestPass) || (bCompatibilityPointTestExist && bCompatibilityPointTestPass);
+            // there is no 4K key, and the compatibility point only when neither key is present.
+            bCpuPointTestPass = (b4KPointTestPass && b4KPointTestExist) || (!b4KPointTestExist && b1080PointTestExist && b1080PointTestPass) || (!b4KPointTestExist && !b1080PointTestExist && bCompatibilityPointTestExist && bCompatibilityPointTestPass);
             /*显示信息*/
             if (bCpuTestExist)
             {
@@ -857,8 +856,10 @@ namespace UiLibrary.VIEWMODEL
                     oDeviceResultRecommand_Vga.Advice.Add(Singleton.mainWindow.TryFindResource("LAB_TEST_DETIAL_ADJ_UPGRADE_VGA") as string);
                     DeviceResultRecomandList.Add(oDeviceResultRecommand_Vga);
                 }
+                // Without the vendor keys the entry still shows the point results.
                 else if ((bVgaIsNvidiaPointTestExist && !bVgaIsNvidiaPointTestPass)
-                    || (bVgaIsNvidiaPointTestExist && bVgaIsNvidiaPointTestPass && bVgaIsNvidiaPointTestExistCanDecode && bVgaIsNvidiaPointTestPassCanDecode) )
+                    || (bVgaIsNvidiaPointTestExist && bVgaIsNvidiaPointTestPass && bVgaIsNvidiaPointTestExistCanDecode && bVgaIsNvidiaPointTestPassCanDecode)
+                    || !bVgaIsNvidiaPointTestExist)
                 {
                     DeviceResultRecommand oDeviceResultRecommand_Vga = new DeviceResultRecommand();
                     oDeviceResultRecommand_Vga.TestTitle = Singleton.mainWindow.TryFindResource("LAB_TEST_VGA") as string;
@@ -1070,7 +1071,9 @@ namespace UiLibrary.VIEWMODEL
             {
                 if (bIsMoherBoardPointBlackListExist && bIsMoherBoardPointBlackList)
                 {
+                    // On both lists: a moderate problem, shown as a warning rather than a pass.
                     nMotherBoardCompatibilityTestResultType = 1;
+                    bMotherBoardCompatibilityTestPass = false;
                 }
                 else
                 {

@@ -121,7 +121,7 @@ namespace UiLibrary.VIEWMODEL
                             {
                                 // Compares by reference against the item's DataContext. An item
                                 // that wraps a different object never matches.
-                                obj.bIsAnalyzeSelect = obj == m_AnalyzeDeviceItem.DataContext;
+                                obj.bIsAnalyzeSelect = obj == m_AnalyzeDeviceItem?.DataContext;
                                 if (obj.bIsAnalyzeSelect)
                                 {
                                     // Setting the property replaces the grid content, so the grid
@@ -154,7 +154,7 @@ namespace UiLibrary.VIEWMODEL
                     {
                         if (obj.bSelectDevice)
                         {
-                            obj.bIsAnalyzeSelect = obj == m_AnalyzeDeviceItem.DataContext;
+                            obj.bIsAnalyzeSelect = obj == m_AnalyzeDeviceItem?.DataContext;
                             if (obj.bIsAnalyzeSelect)
                             {
                                 oResultListControl = obj.resultListItem;
