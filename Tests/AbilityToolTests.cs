@@ -76,12 +76,13 @@ namespace Tests
 
         [Theory]
         [InlineData(GTX + "<Win32_DisplayConfiguration><Description>nvidia geforce gtx 1070</Description></Win32_DisplayConfiguration>", "", GTX_ROW)]
-        [InlineData(GTX + "<Win32_DisplayConfiguration><Description>Intel(R) UHD Graphics 630</Description></Win32_DisplayConfiguration>", "", GTX_ROW + "|Intel(R) UHD Graphics 630//")]
-        [InlineData(GTX + "<Win32_DisplayControllerConfiguration><Description>Intel(R) UHD Graphics 630</Description></Win32_DisplayControllerConfiguration>", "Win32_DisplayConfiguration", GTX_ROW + "|Intel(R) UHD Graphics 630//")]
+        [InlineData(GTX + "<Win32_DisplayConfiguration><Description>Intel(R) UHD Graphics 630</Description></Win32_DisplayConfiguration>", "", GTX_ROW)]   // the controllers answered: no fallback
+        [InlineData("<Win32_DisplayConfiguration><Description>Intel(R) UHD Graphics 630</Description></Win32_DisplayConfiguration>", "Win32_VideoController", "Intel(R) UHD Graphics 630//")]
+        [InlineData("<Win32_DisplayControllerConfiguration><Description>Intel(R) UHD Graphics 630</Description></Win32_DisplayControllerConfiguration>", "Win32_VideoController,Win32_DisplayConfiguration", "Intel(R) UHD Graphics 630//")]
         [InlineData(GTX + "<Win32_VideoController><AdapterCompatibility>Intel Corporation</AdapterCompatibility></Win32_VideoController>", "", GTX_ROW)]   // a nameless controller is dropped
-        public void GetDisplayCardNameListJoinsControllersAndDisplayConfiguration(string strInstances, string strDrop, string strExpected)
+        public void GetDisplayCardNameListFallsBackToTheDisplayConfiguration(string strInstances, string strDrop, string strExpected)
         {
-            TestHost.Machine(strInstances, strDrop);
+            TestHost.Machine(strInstances, strDrop.Split(','));
             Assert.Equal(strExpected, Cards(AbilityTool.GetDisplayCardNameList()));
         }
 

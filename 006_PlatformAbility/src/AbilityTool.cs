@@ -335,11 +335,12 @@ namespace PlatformAbility
         {
             try
             {
-                ManagementObjectSearcher s  = new ManagementObjectSearcher("select * from " + Key);
+                using ManagementObjectSearcher s  = new ManagementObjectSearcher("select * from " + Key);
+                using ManagementObjectCollection oCollection = s.Get();
                 // Only the first instance returned by the query is examined. An empty result gives
                 // false with Value unchanged. An exception, including a null property value, sets
                 // Value to "" and gives false.
-                foreach (ManagementObject m in s.Get())
+                foreach (ManagementObject m in oCollection)
                 {
                     if (m.Properties.Count <= 0)
                     {
@@ -414,6 +415,8 @@ namespace PlatformAbility
                         list.Add(info);
                     }
                 }
+                // Found at least one named card: the caller needs no fallback query.
+                return list.Count > 0;
             }
             catch (Exception) { }
             // 判断失败
@@ -429,7 +432,7 @@ namespace PlatformAbility
 
             try
             {
-                RegistryKey RK  = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
+                using RegistryKey RK  = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
 
                 string strProductName       = RK.GetValue("ProductName") as string;
                 string strCurrentBuild      = RK.GetValue("CurrentBuild") as string;

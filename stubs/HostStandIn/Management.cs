@@ -255,13 +255,15 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> m_oList;
 
         internal ManagementObjectCollection(List<ManagementObject> list) { m_oList = list; }
 
         public int Count { get { return m_oList.Count; } }
+
+        public void Dispose() { }
 
         public ManagementObjectEnumerator GetEnumerator() { return new ManagementObjectEnumerator(m_oList.GetEnumerator()); }
 
