@@ -61,6 +61,34 @@ namespace Tests
         }
 
         [Fact]
+        public void UnreadableServerListsLeaveTheEmbeddedOnes()
+        {
+            TestHost.Server();
+            RefreshSpecLists();
+            Assert.Equal(15966, Library.GetCpuPoint(I7));
+
+            // an answer that is no spec list: the (absent) embedded lists are published, not the last server's
+            string strServer = Path.Combine(Path.GetTempPath(), "pccheck-test-badlists");
+            Directory.CreateDirectory(Path.Combine(strServer, "data"));
+            foreach (string strName in new[] { "cpu.json", "vga.json", "hdr.json" })
+                File.WriteAllText(Path.Combine(strServer, "data", strName), "<html>busy</html>");
+            UpdateServer.Server oServer = TestHost.Server(strServer);
+            try
+            {
+                RefreshSpecLists();
+                Assert.Equal(-1, Library.GetCpuPoint(I7));
+                Assert.False(Library.GetHdr("NVIDIA GeForce GTX 1070"));
+                TestHost.Machine("");
+                Library.RefreshCurrentVgaList();
+                Assert.Empty(Library.VgaInfoList);
+            }
+            finally
+            {
+                oServer.Stop();
+            }
+        }
+
+        [Fact]
         public void CpuListsScoreAndFilterTheSpecList()
         {
             TestHost.Server();

@@ -62,7 +62,7 @@ namespace PlatformInfoLibrary
                     if (Tool.Get(strServer + strCpuListUrl, out strCpuStringFormEmbeded, out strStatusCode))
                     {
                         CpuServer oServer = JasonLibrary.JsonControl.GetJsonObj<CpuServer>(strCpuStringFormEmbeded);
-                        oServerCpu.CpuList = oServer.Data;
+                        oServerCpu.CpuList = oServer?.Data;
                         if (oServerCpu != null && oServerCpu.CpuList != null)
                         {
                             oServerCpu.CpuList = oServerCpu.CpuList.Where(x => !(x == null|| string.IsNullOrWhiteSpace(x.strCpuName)||x.nCpuPoint<=0)).ToList();
@@ -107,6 +107,7 @@ namespace PlatformInfoLibrary
                 // Published whatever the embedded parse produced; if GetJsonObj returned null,
                 // oCpu becomes null, and every reader checks for that.
                 oCpu = oLocalCpuFromEmb;
+                bRet = true;
             }
             catch
             {
@@ -138,7 +139,7 @@ namespace PlatformInfoLibrary
                     if (Tool.Get(strServer + strVgaListUrl, out strCpuStringFormEmbeded, out strStatusCode))
                     {
                         VgaServer oServer = JasonLibrary.JsonControl.GetJsonObj<VgaServer>(strCpuStringFormEmbeded);
-                        oServerVga.VgaList = oServer.Data;
+                        oServerVga.VgaList = oServer?.Data;
                         if (oServerVga != null && oServerVga.VgaList != null)
                         {
                             oServerVga.VgaList = oServerVga.VgaList.Where(x => !(x == null|| string.IsNullOrWhiteSpace(x.strVgaName)||x.nVgaPoint<=0)).ToList();
@@ -175,6 +176,7 @@ namespace PlatformInfoLibrary
                     }
                 }
                 oVga = oLocalVgaFromEmb;
+                bRet = true;
             }
             catch
             {
@@ -205,7 +207,7 @@ namespace PlatformInfoLibrary
                     if (Tool.Get(strServer + strHdrListUrl, out strCpuStringFormEmbeded, out strStatusCode))
                     {
                         HdrServer oServer = JasonLibrary.JsonControl.GetJsonObj<HdrServer>(strCpuStringFormEmbeded);
-                        oServerHdr.HdrList = oServer.Data;
+                        oServerHdr.HdrList = oServer?.Data;
 
                         if (oServerHdr != null && oServerHdr.HdrList != null)
                         {
@@ -242,6 +244,7 @@ namespace PlatformInfoLibrary
                     }
                 }
                 oHdr = oLocalHdrFromEmb;
+                bRet = true;
             }
             catch
             {
@@ -913,9 +916,10 @@ namespace PlatformInfoLibrary
             // Unlike the cached getters, this queries WMI on every call and has no try, so WMI
             // errors reach the caller. Only the first Caption is used; with no instance the result
             // is empty.
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
+            using ManagementObjectCollection oCollection = searcher.Get();
 
-            foreach (var os in searcher.Get())
+            foreach (var os in oCollection)
             {
                 name = os["Caption"].ToString();
                 break;
@@ -1224,13 +1228,14 @@ namespace PlatformInfoLibrary
 
             try
             {
-                ManagementObjectSearcher objcSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_SystemSlot");
+                using ManagementObjectSearcher objcSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_SystemSlot");
                 try
                 {
                     // Counts designations containing "pci" but not "pciex", ignoring case. Any
                     // exception, such as a slot with no CurrentUsage value failing the ushort
                     // unboxing, ends the enumeration and returns the count so far.
-                    foreach (ManagementObject wmi_HD in objcSearcher.Get())
+                    using ManagementObjectCollection oCollection = objcSearcher.Get();
+                    foreach (ManagementObject wmi_HD in oCollection)
                     {
 
                         if (wmi_HD.GetPropertyValue("SlotDesignation") != null)
@@ -1263,10 +1268,11 @@ namespace PlatformInfoLibrary
             int nPciSlotCount = 0;
             try
             {
-                ManagementObjectSearcher objcSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_SystemSlot");
+                using ManagementObjectSearcher objcSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_SystemSlot");
                 try
                 {
-                    foreach (ManagementObject wmi_HD in objcSearcher.Get())
+                    using ManagementObjectCollection oCollection = objcSearcher.Get();
+                    foreach (ManagementObject wmi_HD in oCollection)
                     {
 
                         if (wmi_HD.GetPropertyValue("SlotDesignation") != null)
@@ -1390,11 +1396,12 @@ namespace PlatformInfoLibrary
 
             try
             {
-                ManagementObjectSearcher objcSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_PnPEntity");//ManagementObjectSearcher来检索 WMI object
+                using ManagementObjectSearcher objcSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_PnPEntity");//ManagementObjectSearcher来检索 WMI object
                 try
                 {
 
-                    foreach (ManagementObject wmi_HD in objcSearcher.Get())
+                    using ManagementObjectCollection oCollection = objcSearcher.Get();
+                    foreach (ManagementObject wmi_HD in oCollection)
                     {
 
                         // Keeps the DeviceID of each PnP entity with any HardwareID containing
@@ -1699,7 +1706,7 @@ namespace PlatformInfoLibrary
             {
                 // Get-PnpDevice without -PresentOnly also returns devices that are not currently
                 // present.
-                PowerShell pwShell = PowerShell.Create();
+                using PowerShell pwShell = PowerShell.Create();
                 string exeCommand = "$t = Get-PnpDevice; $t;";
                 pwShell.AddScript(exeCommand);
                 Collection<PSObject> pSObjects = pwShell.Invoke();

@@ -48,8 +48,10 @@ namespace PlatformInfoLibrary
         {
             try
             {
-                WebClient client = new WebClient();
-                strWebString = client.DownloadString(_Url);
+                using (WebClient client = new WebClient())
+                {
+                    strWebString = client.DownloadString(_Url);
+                }
                 return true;
             }
             catch { }
@@ -335,9 +337,8 @@ namespace PlatformInfoLibrary
 
             try
             {
-                // ASCII turns every non-ASCII character into '?'. ContentLength must be set from
-                // these bytes before GetRequestStream.
-                var byteArray = Encoding.ASCII.GetBytes(parame);
+                // ContentLength must be set from these bytes before GetRequestStream.
+                var byteArray = Encoding.UTF8.GetBytes(parame);
 
                 HttpWebRequest webRequest = WebRequest.Create(targetUrl) as HttpWebRequest;
 

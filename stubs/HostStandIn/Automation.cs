@@ -36,11 +36,13 @@ namespace System.Management.Automation
         public PSMemberInfoCollection<PSPropertyInfo> Properties { get; } = new PSMemberInfoCollection<PSPropertyInfo>();
     }
 
-    public class PowerShell
+    public class PowerShell : IDisposable
     {
         private string m_strScript = "";
 
         public static PowerShell Create() { return new PowerShell(); }
+
+        public void Dispose() { }
 
         public PowerShell AddScript(string script)
         {

@@ -107,9 +107,9 @@ namespace PlatformInfoLibrary.ThunderboltDetect
                 decision = value;
                 NeedsWarning = wasntConnected;
                 OnPropertyChanged("SelectedDecisionItem");
-                OnPropertyChanged("isDoNotConnect");
-                OnPropertyChanged("isConnectOnce");
-                OnPropertyChanged("isAlwaysConnect");
+                OnPropertyChanged("IsDoNotConnect");
+                OnPropertyChanged("IsConnectOnce");
+                OnPropertyChanged("IsAlwaysConnect");
             }
         }
 

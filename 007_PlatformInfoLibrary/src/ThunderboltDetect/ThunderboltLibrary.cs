@@ -87,6 +87,8 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             int cnt = 0;
             foreach (string query in WMIConsts.Events.QueryString)
             {
+                // A watcher of an earlier start is stopped before its slot is reused.
+                watcher[cnt]?.Stop();
                 watcher[cnt] = new ManagementEventWatcher(wmiClass, query);
                 watcher[cnt].EventArrived += OnEventArrived;
                 cnt++;
@@ -231,7 +233,7 @@ namespace PlatformInfoLibrary.ThunderboltDetect
                 }
                 else if (eventName.CompareTo(WMIConsts.Events.InstabilityEvent) == 0)
                 {
-                    if (goDownLogicHandler != null)
+                    if (serviceInstableHandler != null)
                     {
                         // The property is unboxed straight to uint, so any other stored type
                         // throws and the event is dropped by the catch below.

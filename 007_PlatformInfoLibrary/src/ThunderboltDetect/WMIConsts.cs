@@ -132,7 +132,7 @@ namespace PlatformInfoLibrary.ThunderboltDetect
                 internal static string Vendor = "Vendor";
                 internal static string Model = "Model";
                 internal static string ComputerName = "ComputerName";
-                internal static string UserNotified = "SecurityLevel";
+                internal static string UserNotified = "UserNotified";
             }
         }
 

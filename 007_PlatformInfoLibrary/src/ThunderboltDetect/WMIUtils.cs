@@ -69,11 +69,10 @@ namespace PlatformInfoLibrary.ThunderboltDetect
                     Path = $@"{fullPath}:{obj}.UUID='{instanceID}'"
                 };
 
-                using (var managementObject = new ManagementObject(scope, managementPath, null))
-                {
-                    managementObject.Get();
-                    return managementObject;
-                }
+                // Not disposed here: the caller uses the object.
+                var managementObject = new ManagementObject(scope, managementPath, null);
+                managementObject.Get();
+                return managementObject;
             }
             catch (Exception)
             {
