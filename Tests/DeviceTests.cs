@@ -67,6 +67,16 @@ namespace Tests
             Assert.Equal(oExpected.OrderBy(x => x.Key), oResult.OrderBy(x => x.Key));
         }
 
+        [Fact]
+        public void TheKeysThePlugInAsksForAreEnough()
+        {
+            IDeviceInfo oDevice = CreatePlugIn();
+            List<string> strNeedKeyList = oDevice.GetInputNessaryKeyWord();
+            Dictionary<string, bool> oResult = oDevice.IsPcSupportDevice(FullInput().Where(x => strNeedKeyList.Contains(x.Key)).ToDictionary(x => x.Key, x => x.Value));
+            Assert.True(oResult["ResultbIsNvidia"]);
+            Assert.False(oResult["ResultGT1030bIsNvidiaIsSupportHardwareEnecode"]);
+        }
+
         [Theory]
         [InlineData(0, true, 5500, 8900, true, true, true)]
         [InlineData(2, true, 4000, 8899, false, true, false)]

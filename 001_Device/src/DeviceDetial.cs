@@ -438,9 +438,7 @@ namespace Device
                     if (bool.TryParse(oIsNvidia.ToString(), out bIsNvidia))
                     {
                         Tool.LogToFileWithTime("[BU113][bIsNvidia][" + bIsNvidia.ToString() + "]");
-                        // The GPU results are stored under "Result"-prefixed keys. These GPU keys
-                        // are not listed in GetInputNessaryKeyWord, yet a missing one still
-                        // throws.
+                        // The GPU results are stored under "Result"-prefixed keys.
                         strDictionaryResult.Add("ResultbIsNvidia", bIsNvidia);
                     }
                     else
@@ -535,9 +533,7 @@ namespace Device
 
         List<string> IDeviceInfo.GetInputNessaryKeyWord()
         {
-            // These are the keys the caller must supply. IsPcSupportDevice also requires
-            // bIsNvidia, bIsNvidiaIsSupportHardwareEnecode, GT1030bIsNvidia and
-            // GT1030bIsNvidiaIsSupportHardwareEnecode, and throws if any of them is absent.
+            // These are the keys the caller must supply; IsPcSupportDevice throws if any of them is absent.
             return new List<string>() { "MemoryCopySpeed_4K30",
                                         "MemoryCopySpeed_1080P60",
                                         "RamSize",
@@ -545,7 +541,11 @@ namespace Device
                                         "DisplayPoint",
                                         "OsInfo_ENUM",
                                         "Usb30Info_PnpIdList",
-                                        "bIsX64"
+                                        "bIsX64",
+                                        "bIsNvidia",
+                                        "bIsNvidiaIsSupportHardwareEnecode",
+                                        "GT1030bIsNvidia",
+                                        "GT1030bIsNvidiaIsSupportHardwareEnecode"
                                       };
         }
         #endregion
