@@ -520,9 +520,7 @@ namespace Device
 
                                                 oDisplayCard.strCompareString = GetAttributeValue(typeNode, "CompareString");
 
-                                                String compareType = GetAttributeValue(typeNode, "Type");
-
-                                                switch (compareType)
+                                                switch (GetAttributeValue(typeNode, "Type"))
                                                 {
                                                     case "NVIDIA": oDisplayCard.type = DisplayCardType.NVIDIA; break;
                                                     case "AMD": oDisplayCard.type = DisplayCardType.AMD; break;

@@ -107,8 +107,7 @@ namespace Device
         /// </summary>
         List<string> IDeviceInfo.GetResult(Dictionary<string, bool> TestResult)   //產生結果時需呼叫
         {
-            List<string> temp = new List<string>();
-            return temp;
+            return new List<string>();
         }
 
         /// <summary>
@@ -130,7 +129,7 @@ namespace Device
             {
                 Tool.LogToFileWithTime("[BU113][" + this.assembly.GetName().Version.ToString() + "]");
                 int nPCtype = 0;
-                object oPcType = new object();
+                object oPcType;
                 // A missing "PcType" key leaves nPCtype at 0, and an unparsable value is also
                 // forced to 0, so either case is scored with the type 0 thresholds. This key is
                 // optional, unlike the measured values below.
@@ -139,14 +138,14 @@ namespace Device
                     nPCtype = 0;    //如果PC type抓不到，就正常走
                 }
                 bool bIsSupportHdr = false;
-                object oIsSupportHdr = new object();
+                object oIsSupportHdr;
                 // A missing or unparsable "IsSupportHdr" counts as false, which makes
                 // DisplayPoint_4K false whatever the display score is.
                 if (DetectInfo.TryGetValue("IsSupportHdr", out oIsSupportHdr) && !bool.TryParse(oIsSupportHdr.ToString(), out bIsSupportHdr))
                 {
                     bIsSupportHdr = false;
                 }
-                object oMemoryCopySpeed = new object();
+                object oMemoryCopySpeed;
 
                 #region MemoryCopySpeed_4K30
                 // Each required key follows the same pattern: a missing key or an unparsable value
@@ -198,7 +197,7 @@ namespace Device
                 }
                 #endregion
                 #region RamSize
-                object oRamSize = new object();
+                object oRamSize;
                 if (DetectInfo.TryGetValue("RamSize", out oRamSize))
                 {
                     double nRamSize = 0.0;
@@ -223,7 +222,7 @@ namespace Device
                 }
                 #endregion
                 #region CpuPoint
-                object oCpuPoint = new object();
+                object oCpuPoint;
                 if (DetectInfo.TryGetValue("CpuPoint", out oCpuPoint))
                 {
                     int nCpuPoint = 0;
@@ -262,7 +261,7 @@ namespace Device
                 }
                 #endregion
                 #region DisplayPoint
-                object oDisplayPoint = new object();
+                object oDisplayPoint;
                 if (DetectInfo.TryGetValue("DisplayPoint", out oDisplayPoint))
                 {
                     int nDisplayPoint = 0;
@@ -295,7 +294,7 @@ namespace Device
                 }
                 #endregion
                 #region OsInfo_ENUM
-                object oOsInfo_ENUM = new object();
+                object oOsInfo_ENUM;
                 if (DetectInfo.TryGetValue("OsInfo_ENUM", out oOsInfo_ENUM))
                 {
                     int nOsInfo_ENUM = 0;
@@ -320,7 +319,7 @@ namespace Device
                 }
                 #endregion
                 #region Usb30Info
-                object o_Usb30Info_PnpIdList = new object();
+                object o_Usb30Info_PnpIdList;
                 if (DetectInfo.TryGetValue("Usb30Info_PnpIdList", out o_Usb30Info_PnpIdList))
                 {
                     // If the limitation list has no device list, both USB result keys are left
@@ -409,7 +408,7 @@ namespace Device
                 }
                 #endregion
                 #region bIsX64
-                object oIsX64 = new object();
+                object oIsX64;
                 if (DetectInfo.TryGetValue("bIsX64", out oIsX64))
                 {
                     bool bIsX64 = false;
@@ -431,7 +430,7 @@ namespace Device
                 }
                 #endregion
                 #region GPU
-                object oIsNvidia = new object();
+                object oIsNvidia;
                 if (DetectInfo.TryGetValue("bIsNvidia", out oIsNvidia))
                 {
                     bool bIsNvidia = false;
@@ -454,7 +453,7 @@ namespace Device
                     Tool.LogToFileWithTime("[BU113][bIsNvidiaIsSupportHardwareEnecode][Fail at GetValue]");
                     throw new Exception("Cannot found bIsNvidiaIsSupportHardwareEnecode, please try again.");
                 }
-                object oIsNvidiaIsSupportHardwareEnecode = new object();
+                object oIsNvidiaIsSupportHardwareEnecode;
                 if (DetectInfo.TryGetValue("bIsNvidiaIsSupportHardwareEnecode", out oIsNvidiaIsSupportHardwareEnecode))
                 {
                     bool bIsNvidiaIsSupportHardwareEnecode = false;
@@ -475,7 +474,7 @@ namespace Device
                     throw new Exception("Cannot found bIsNvidiaIsSupportHardwareEnecode, please try again.");
                 }
                 //GT1030
-                object oGT1030bIsNvidia = new object();
+                object oGT1030bIsNvidia;
                 if (DetectInfo.TryGetValue("GT1030bIsNvidia", out oGT1030bIsNvidia))
                 {
                     bool GT1030bIsNvidia = false;
@@ -495,7 +494,7 @@ namespace Device
                     Tool.LogToFileWithTime("[BU113][GT1030bIsNvidia][Fail at GetValue]");
                     throw new Exception("Cannot found GT1030bIsNvidia, please try again.");
                 }
-                object oGT1030bIsNvidiaIsSupportHardwareEnecode = new object();
+                object oGT1030bIsNvidiaIsSupportHardwareEnecode;
                 if (DetectInfo.TryGetValue("GT1030bIsNvidiaIsSupportHardwareEnecode", out oGT1030bIsNvidiaIsSupportHardwareEnecode))
                 {
                     bool GT1030bIsNvidiaIsSupportHardwareEnecode = false;
