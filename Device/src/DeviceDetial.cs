@@ -48,7 +48,7 @@ namespace Device
         {
             get
             {
-                return @"BU113";
+                return _strDeviceNameJp;
             }
         }
 
@@ -56,7 +56,7 @@ namespace Device
         {
             get
             {
-                return @"BU113";
+                return _strDeviceName;
             }
         }
 
