@@ -124,7 +124,7 @@ namespace Device
 
         Dictionary<string, bool> IDeviceInfo.IsPcSupportDevice(Dictionary<string, object> DetectInfo)
         {
-            Dictionary<string, bool> strDictionaryResult = new Dictionary<string, bool>();
+            Dictionary<string, bool> oDictionaryResult = new Dictionary<string, bool>();
             try
             {
                 Tool.LogToFileWithTime("[BU113][" + this.assembly.GetName().Version.ToString() + "]");
@@ -160,7 +160,7 @@ namespace Device
                         Tool.LogToFileWithTime("[BU113][MemoryCopySpeed_4K30][ " + nMemoryCopySpeed.ToString() + "<=1100 ][" + (nMemoryCopySpeed <= 1100).ToString() + "]");
                         // Lower is better here: the check passes at 1100 or below. For example,
                         // 1100 passes and 1101 fails.
-                        strDictionaryResult.Add("MemoryCopySpeed_4K30", (nMemoryCopySpeed <= 1100));
+                        oDictionaryResult.Add("MemoryCopySpeed_4K30", (nMemoryCopySpeed <= 1100));
                     }
                     else
                     {
@@ -182,7 +182,7 @@ namespace Device
                     {
                         Tool.LogToFileWithTime("[BU113][MemoryCopySpeed_1080P60][ " + nMemoryCopySpeed.ToString() + "<=1100 ][" + (nMemoryCopySpeed <= 1100).ToString() + "]");
                         // The 1080p60 value is held to the same 1100 limit as the 4K30 value.
-                        strDictionaryResult.Add("MemoryCopySpeed_1080P60", (nMemoryCopySpeed <= 1100));
+                        oDictionaryResult.Add("MemoryCopySpeed_1080P60", (nMemoryCopySpeed <= 1100));
                     }
                     else
                     {
@@ -200,14 +200,14 @@ namespace Device
                 object oRamSize;
                 if (DetectInfo.TryGetValue("RamSize", out oRamSize))
                 {
-                    double nRamSize = 0.0;
+                    double dRamSize = 0.0;
                     // Double.TryParse uses the current culture, so a value written with a
                     // different decimal separator may fail to parse and throw. Values of 8.0 or
                     // more pass, so 7.9 fails.
-                    if (Double.TryParse(oRamSize.ToString(), out nRamSize))
+                    if (Double.TryParse(oRamSize.ToString(), out dRamSize))
                     {
-                        Tool.LogToFileWithTime("[BU113][RamSize][ " + nRamSize.ToString() + ">=8 ][" + (nRamSize >= 8.0).ToString() + "]");
-                        strDictionaryResult.Add("RamSize", (nRamSize >= 8.0));
+                        Tool.LogToFileWithTime("[BU113][RamSize][ " + dRamSize.ToString() + ">=8 ][" + (dRamSize >= 8.0).ToString() + "]");
+                        oDictionaryResult.Add("RamSize", (dRamSize >= 8.0));
                     }
                     else
                     {
@@ -237,15 +237,15 @@ namespace Device
                             Tool.LogToFileWithTime("[BU113][CpuPoint_1080][ " + nCpuPoint.ToString() + ">=4000 ][" + (nCpuPoint >= 4000).ToString() + "][i5-3330]");
                             // One CpuPoint input produces two result keys, CpuPoint_4K and
                             // CpuPoint_1080, and there is no plain "CpuPoint" key in the result.
-                            strDictionaryResult.Add("CpuPoint_4K", (nCpuPoint >= 5000));
-                            strDictionaryResult.Add("CpuPoint_1080", (nCpuPoint >= 4000));
+                            oDictionaryResult.Add("CpuPoint_4K", (nCpuPoint >= 5000));
+                            oDictionaryResult.Add("CpuPoint_1080", (nCpuPoint >= 4000));
                         }
                         else
                         {
                             Tool.LogToFileWithTime("[BU113][CpuPoint_4K][ " + nCpuPoint.ToString() + ">=6500 ][" + (nCpuPoint >= 6500).ToString() + "][i7-7700HQ]");
                             Tool.LogToFileWithTime("[BU113][CpuPoint_1080][ " + nCpuPoint.ToString() + ">=6000 ][" + (nCpuPoint >= 6000).ToString() + "][i7-4810MQ]");
-                            strDictionaryResult.Add("CpuPoint_4K", (nCpuPoint >= 6500));
-                            strDictionaryResult.Add("CpuPoint_1080", (nCpuPoint >= 6000));
+                            oDictionaryResult.Add("CpuPoint_4K", (nCpuPoint >= 6500));
+                            oDictionaryResult.Add("CpuPoint_1080", (nCpuPoint >= 6000));
                         }
                     }
                     else
@@ -273,12 +273,12 @@ namespace Device
                             // 4K display needs both HDR support and a score that is not below the
                             // limit, so 8900 passes on type 0/2. Type 0/2 uses 8900 and any other
                             // type uses 6000.
-                            strDictionaryResult.Add("DisplayPoint_4K", (bIsSupportHdr) && !(nDisplayPoint < 8900));
+                            oDictionaryResult.Add("DisplayPoint_4K", (bIsSupportHdr) && !(nDisplayPoint < 8900));
                         }
                         else
                         {
                             Tool.LogToFileWithTime("[BU113][DisplayPoint_4K][ " + bIsSupportHdr.ToString() + "&&" + nDisplayPoint.ToString() + ">= " + 6000.ToString() + " ][" + ((bIsSupportHdr) && !(nDisplayPoint < 6000)).ToString() + "]");
-                            strDictionaryResult.Add("DisplayPoint_4K", (bIsSupportHdr) && !(nDisplayPoint < 6000));
+                            oDictionaryResult.Add("DisplayPoint_4K", (bIsSupportHdr) && !(nDisplayPoint < 6000));
                         }
                     }
                     else
@@ -304,7 +304,7 @@ namespace Device
                         // The result key is "oOsInfo_ENUM", which differs from the input key
                         // "OsInfo_ENUM", so readers of the result must use the prefixed name. The
                         // value passes at 100100 or above.
-                        strDictionaryResult.Add("oOsInfo_ENUM", (nOsInfo_ENUM >= 100100));
+                        oDictionaryResult.Add("oOsInfo_ENUM", (nOsInfo_ENUM >= 100100));
                     }
                     else
                     {
@@ -395,10 +395,10 @@ namespace Device
                         // Usb30Info_BlackList is true when any controller matched the black list.
                         // This means true reports a problem, the opposite sense of the other
                         // checks.
-                        strDictionaryResult.Add("Usb30Info_BlackList", ((BlackListCollection != null) && (BlackListCollection.Count > 0)));
+                        oDictionaryResult.Add("Usb30Info_BlackList", ((BlackListCollection != null) && (BlackListCollection.Count > 0)));
                         // Usb30Info_WhiteList is true when at least one controller matched the
                         // white list. An empty white list always gives false.
-                        strDictionaryResult.Add("Usb30Info_WhiteList", ((WhiteListCollection != null) && (WhiteListCollection.Count > 0)));
+                        oDictionaryResult.Add("Usb30Info_WhiteList", ((WhiteListCollection != null) && (WhiteListCollection.Count > 0)));
                     }
                 }
                 else
@@ -415,7 +415,7 @@ namespace Device
                     if (bool.TryParse(oIsX64.ToString(), out bIsX64))
                     {
                         Tool.LogToFileWithTime("[BU113][bIsNeedX64][ " + bIsX64.ToString() + "]");
-                        strDictionaryResult.Add("bIsX64", bIsX64);
+                        oDictionaryResult.Add("bIsX64", bIsX64);
                     }
                     else
                     {
@@ -438,7 +438,7 @@ namespace Device
                     {
                         Tool.LogToFileWithTime("[BU113][bIsNvidia][" + bIsNvidia.ToString() + "]");
                         // The GPU results are stored under "Result"-prefixed keys.
-                        strDictionaryResult.Add("ResultbIsNvidia", bIsNvidia);
+                        oDictionaryResult.Add("ResultbIsNvidia", bIsNvidia);
                     }
                     else
                     {
@@ -460,7 +460,7 @@ namespace Device
                     if (bool.TryParse(oIsNvidiaIsSupportHardwareEnecode.ToString(), out bIsNvidiaIsSupportHardwareEnecode))
                     {
                         Tool.LogToFileWithTime("[BU113][bIsNvidiaIsSupportHardwareEnecode][" + bIsNvidiaIsSupportHardwareEnecode.ToString() + "]");
-                        strDictionaryResult.Add("ResultbIsNvidiaIsSupportHardwareEnecode", bIsNvidiaIsSupportHardwareEnecode);
+                        oDictionaryResult.Add("ResultbIsNvidiaIsSupportHardwareEnecode", bIsNvidiaIsSupportHardwareEnecode);
                     }
                     else
                     {
@@ -480,7 +480,7 @@ namespace Device
                     bool GT1030bIsNvidia = false;
                     if (bool.TryParse(oGT1030bIsNvidia.ToString(), out GT1030bIsNvidia))
                     {
-                        strDictionaryResult.Add("ResultGT1030bIsNvidia", GT1030bIsNvidia);
+                        oDictionaryResult.Add("ResultGT1030bIsNvidia", GT1030bIsNvidia);
                         Tool.LogToFileWithTime("[BU113][GT1030bIsNvidia][" + GT1030bIsNvidia.ToString() + "]");
                     }
                     else
@@ -500,7 +500,7 @@ namespace Device
                     bool GT1030bIsNvidiaIsSupportHardwareEnecode = false;
                     if (bool.TryParse(oGT1030bIsNvidiaIsSupportHardwareEnecode.ToString(), out GT1030bIsNvidiaIsSupportHardwareEnecode))
                     {
-                        strDictionaryResult.Add("ResultGT1030bIsNvidiaIsSupportHardwareEnecode", GT1030bIsNvidiaIsSupportHardwareEnecode);
+                        oDictionaryResult.Add("ResultGT1030bIsNvidiaIsSupportHardwareEnecode", GT1030bIsNvidiaIsSupportHardwareEnecode);
                         Tool.LogToFileWithTime("[BU113][GT1030bIsNvidiaIsSupportHardwareEnecode][" + GT1030bIsNvidiaIsSupportHardwareEnecode.ToString() + "]");
                     }
                     else
@@ -518,7 +518,7 @@ namespace Device
                 #region UVC Devices
                 Tool.LogToFileWithTime("[BU113][UvcDevice]");
                 // UvcDevice is always reported as true, with no input read.
-                strDictionaryResult.Add("UvcDevice", true);
+                oDictionaryResult.Add("UvcDevice", true);
                 #endregion
             }
             catch (Exception e)
@@ -527,7 +527,7 @@ namespace Device
                 // kept, behind an "[IsPcSupportDevice]" prefix.
                 throw new Exception("[IsPcSupportDevice]" + e.Message);
             }
-            return strDictionaryResult;
+            return oDictionaryResult;
         }
 
         List<string> IDeviceInfo.GetInputNessaryKeyWord()
