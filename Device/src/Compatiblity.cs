@@ -679,19 +679,19 @@ namespace Device
                 List<int[]> intAfterVersionSplitList = strAfterVersionSplitList.Select(x => x.ToList().Select(y => int.Parse(y)).ToArray()).ToList();
                 List<int[]> intSpecialVersionSplitList = strSpecialVersionSplitList.Select(x => x.ToList().Select(y => int.Parse(y)).ToArray()).ToList();
 
-                IEnumerable<int> max1 = intBeforeVersionSplitList.Select(x => x.Max());
+                IEnumerable<int> beforeversion_maxparts = intBeforeVersionSplitList.Select(x => x.Max());
                 // Only the largest single part across all listed versions sets the padding width.
                 // An empty list counts as 0.
-                int beforeversion_max = max1.Count() > 0 ? max1.Max() : 0;
-                IEnumerable<int> max2 = intAfterVersionSplitList.Select(x => x.Max());
-                int afterversion_max = max2.Count() > 0 ? max2.Max() : 0;
-                IEnumerable<int> max = intSpecialVersionSplitList.Select(x => x.Max());
-                int specialversion_max = max.Count() > 0 ? max.Max() : 0;
-                int tmp = Math.Max(Math.Max(beforeversion_max, afterversion_max), specialversion_max);
+                int beforeversion_max = beforeversion_maxparts.Count() > 0 ? beforeversion_maxparts.Max() : 0;
+                IEnumerable<int> afterversion_maxparts = intAfterVersionSplitList.Select(x => x.Max());
+                int afterversion_max = afterversion_maxparts.Count() > 0 ? afterversion_maxparts.Max() : 0;
+                IEnumerable<int> specialversion_maxparts = intSpecialVersionSplitList.Select(x => x.Max());
+                int specialversion_max = specialversion_maxparts.Count() > 0 ? specialversion_maxparts.Max() : 0;
+                int nMaxPart = Math.Max(Math.Max(beforeversion_max, afterversion_max), specialversion_max);
                 // A current-driver part longer than nMaxLength is not padded and is not cut
                 // either. That pushes its later digits past the inserted point and skews the
                 // comparison.
-                int nMaxLength = tmp.ToString().Length;
+                int nMaxLength = nMaxPart.ToString().Length;
                 // Each part of a version is zero-padded to nMaxLength digits, so the decimal point
                 // goes in after half of the current driver's digit count. Example: with a largest
                 // listed part of 1234, nMaxLength is 4. Then "10.0.1234.5" becomes
