@@ -249,7 +249,7 @@ namespace Device
                                             tmpSpeedTest.ResolutionAndColorSize = GetAttributeValue(speedTest, "ResolutionAndColorSize");
                                             tmpSpeedTest.FpsAndTimes = GetAttributeValue(speedTest, "FpsAndTimes");
 
-                                            long l = 0;
+                                            long lValue = 0;
                                             if (!string.IsNullOrWhiteSpace(tmpSpeedTest.ResolutionAndColorSize))
                                             {
                                                 // A value such as "1920x1080x32" is the product of
@@ -263,24 +263,24 @@ namespace Device
                                                     string[] args = tmpSpeedTest.ResolutionAndColorSize.Split('x');
                                                     if (args != null && args.Count() > 0)
                                                     {
-                                                        long tmp = 1;
+                                                        long lProduct = 1;
                                                         foreach (var item in args)
                                                         {
-                                                            int t = 1;
-                                                            if (int.TryParse(item, out t))
-                                                                tmp = tmp * t;
+                                                            int nPart = 1;
+                                                            if (int.TryParse(item, out nPart))
+                                                                lProduct = lProduct * nPart;
                                                         }
 
-                                                        if (tmp > 1)
-                                                            tmpSpeedTest.lResolutionAndColorSize = tmp;
+                                                        if (lProduct > 1)
+                                                            tmpSpeedTest.lResolutionAndColorSize = lProduct;
                                                     }
                                                 }
                                                 else
                                                 {
                                                     // A single number with no "x" is taken as it is. If
                                                     // it doesn't parse, the field stays 0.
-                                                    if (long.TryParse(tmpSpeedTest.ResolutionAndColorSize, out l))
-                                                        tmpSpeedTest.lResolutionAndColorSize = l;
+                                                    if (long.TryParse(tmpSpeedTest.ResolutionAndColorSize, out lValue))
+                                                        tmpSpeedTest.lResolutionAndColorSize = lValue;
                                                 }
                                             }
 
@@ -293,22 +293,22 @@ namespace Device
                                                     string[] args = tmpSpeedTest.FpsAndTimes.Split('x');
                                                     if (args != null && args.Count() > 0)
                                                     {
-                                                        long tmp = 1;
+                                                        long lProduct = 1;
                                                         foreach (var item in args)
                                                         {
-                                                            int t = 1;
-                                                            if (int.TryParse(item, out t))
-                                                                tmp = tmp * t;
+                                                            int nPart = 1;
+                                                            if (int.TryParse(item, out nPart))
+                                                                lProduct = lProduct * nPart;
                                                         }
 
-                                                        if (tmp > 1)
-                                                            tmpSpeedTest.lFpsAndTimes = tmp;
+                                                        if (lProduct > 1)
+                                                            tmpSpeedTest.lFpsAndTimes = lProduct;
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    if (long.TryParse(tmpSpeedTest.FpsAndTimes, out l))
-                                                        tmpSpeedTest.lFpsAndTimes = l;
+                                                    if (long.TryParse(tmpSpeedTest.FpsAndTimes, out lValue))
+                                                        tmpSpeedTest.lFpsAndTimes = lValue;
                                                 }
                                             }
 
@@ -572,7 +572,7 @@ namespace Device
 
                                                             spInfo.strMemoryCopySize = GetAttributeValue(spNode, "MemoryCopySize");
 
-                                                            long l = 0;
+                                                            long lValue = 0;
                                                             if (!string.IsNullOrWhiteSpace(spInfo.strMemoryCopySize))
                                                             {
                                                                 // This is the same product rule as for speed tests.
@@ -582,22 +582,22 @@ namespace Device
                                                                     string[] args = spInfo.strMemoryCopySize.Split('x');
                                                                     if (args != null && args.Count() > 0)
                                                                     {
-                                                                        long tmp = 1;
+                                                                        long lProduct = 1;
                                                                         foreach (var item in args)
                                                                         {
-                                                                            int t = 1;
-                                                                            if (int.TryParse(item, out t))
-                                                                                tmp = tmp * t;
+                                                                            int nPart = 1;
+                                                                            if (int.TryParse(item, out nPart))
+                                                                                lProduct = lProduct * nPart;
                                                                         }
 
-                                                                        if (tmp > 1)
-                                                                            spInfo.lMemoryCopySizePoint = tmp;
+                                                                        if (lProduct > 1)
+                                                                            spInfo.lMemoryCopySizePoint = lProduct;
                                                                     }
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (long.TryParse(spInfo.strMemoryCopySize, out l))
-                                                                        spInfo.lMemoryCopySizePoint = l;
+                                                                    if (long.TryParse(spInfo.strMemoryCopySize, out lValue))
+                                                                        spInfo.lMemoryCopySizePoint = lValue;
                                                                 }
                                                             }
 
