@@ -666,28 +666,25 @@ namespace Device
 
             try
             {
-                // These names are crossed: "Before" lists hold AfterVersion values and "After"
-                // lists hold BeforeVersion values. The range logic below depends on this pairing,
-                // so renaming one side alone changes the result.
-                List<string[]> strBeforeVersionSplitList = oList.Where(x => !string.IsNullOrWhiteSpace(x.AfterVersion)).ToList().Select(x => x.AfterVersion.Split('.')).ToList();
-                List<string[]> strAfterVersionSplitList = oList.Where(x => !string.IsNullOrWhiteSpace(x.BeforeVersion)).ToList().Select(x => x.BeforeVersion.Split('.')).ToList();
+                List<string[]> strAfterVersionSplitList = oList.Where(x => !string.IsNullOrWhiteSpace(x.AfterVersion)).ToList().Select(x => x.AfterVersion.Split('.')).ToList();
+                List<string[]> strBeforeVersionSplitList = oList.Where(x => !string.IsNullOrWhiteSpace(x.BeforeVersion)).ToList().Select(x => x.BeforeVersion.Split('.')).ToList();
                 List<string[]> strSpecialVersionSplitList = oList.Where(x => !string.IsNullOrWhiteSpace(x.SpecialVersion)).ToList().Select(x => x.SpecialVersion.Split('.')).ToList();
 
                 // int.Parse throws on any non-numeric part. The catch below then makes the whole
                 // check return false, for white lists as well as black lists.
-                List<int[]> intBeforeVersionSplitList = strBeforeVersionSplitList.Select(x => x.ToList().Select(y => int.Parse(y)).ToArray()).ToList();
                 List<int[]> intAfterVersionSplitList = strAfterVersionSplitList.Select(x => x.ToList().Select(y => int.Parse(y)).ToArray()).ToList();
+                List<int[]> intBeforeVersionSplitList = strBeforeVersionSplitList.Select(x => x.ToList().Select(y => int.Parse(y)).ToArray()).ToList();
                 List<int[]> intSpecialVersionSplitList = strSpecialVersionSplitList.Select(x => x.ToList().Select(y => int.Parse(y)).ToArray()).ToList();
 
-                IEnumerable<int> beforeversion_maxparts = intBeforeVersionSplitList.Select(x => x.Max());
+                IEnumerable<int> afterversion_maxparts = intAfterVersionSplitList.Select(x => x.Max());
                 // Only the largest single part across all listed versions sets the padding width.
                 // An empty list counts as 0.
-                int beforeversion_max = beforeversion_maxparts.Count() > 0 ? beforeversion_maxparts.Max() : 0;
-                IEnumerable<int> afterversion_maxparts = intAfterVersionSplitList.Select(x => x.Max());
                 int afterversion_max = afterversion_maxparts.Count() > 0 ? afterversion_maxparts.Max() : 0;
+                IEnumerable<int> beforeversion_maxparts = intBeforeVersionSplitList.Select(x => x.Max());
+                int beforeversion_max = beforeversion_maxparts.Count() > 0 ? beforeversion_maxparts.Max() : 0;
                 IEnumerable<int> specialversion_maxparts = intSpecialVersionSplitList.Select(x => x.Max());
                 int specialversion_max = specialversion_maxparts.Count() > 0 ? specialversion_maxparts.Max() : 0;
-                int nMaxPart = Math.Max(Math.Max(beforeversion_max, afterversion_max), specialversion_max);
+                int nMaxPart = Math.Max(Math.Max(afterversion_max, beforeversion_max), specialversion_max);
                 // A current-driver part longer than nMaxLength is not padded and is not cut
                 // either. That pushes its later digits past the inserted point and skews the
                 // comparison.
@@ -700,12 +697,12 @@ namespace Device
                 int nHalf = strCurrentUsbDriver.Split('.').Length * nMaxLength / 2;
 
                 List<string[]> strSpecialVersionSplitFormatList = intSpecialVersionSplitList.Select(x => x.ToList().Select(y => y.ToString("D" + nMaxLength.ToString())).ToArray()).ToList();
-                List<string[]> strAfterVersionSplitFormatList = intAfterVersionSplitList.Select(x => x.ToList().Select(y => y.ToString("D" + nMaxLength.ToString())).ToArray()).ToList();
                 List<string[]> strBeforeVersionSplitFormatList = intBeforeVersionSplitList.Select(x => x.ToList().Select(y => y.ToString("D" + nMaxLength.ToString())).ToArray()).ToList();
+                List<string[]> strAfterVersionSplitFormatList = intAfterVersionSplitList.Select(x => x.ToList().Select(y => y.ToString("D" + nMaxLength.ToString())).ToArray()).ToList();
 
                 List<double> doubleSpecialVersionSplitList = strSpecialVersionSplitFormatList.Select(x => double.Parse(string.Join("", x.Select(p => p.ToString()).ToArray()).Insert(nHalf, "."))).ToList();
-                List<double> doubleAfterVersionSplitList = strAfterVersionSplitFormatList.Select(x => double.Parse(string.Join("", x.Select(p => p.ToString()).ToArray()).Insert(nHalf, "."))).ToList();
                 List<double> doubleBeforeVersionSplitList = strBeforeVersionSplitFormatList.Select(x => double.Parse(string.Join("", x.Select(p => p.ToString()).ToArray()).Insert(nHalf, "."))).ToList();
+                List<double> doubleAfterVersionSplitList = strAfterVersionSplitFormatList.Select(x => double.Parse(string.Join("", x.Select(p => p.ToString()).ToArray()).Insert(nHalf, "."))).ToList();
 
                 // The current driver version is turned into a number the same way as the listed
                 // ones, so plain numeric comparisons follow part order. This only holds when
@@ -720,25 +717,25 @@ namespace Device
                 }
                 else
                 {
-                    doubleBeforeVersionSplitList.Sort();
                     doubleAfterVersionSplitList.Sort();
+                    doubleBeforeVersionSplitList.Sort();
 
                     // LastOrDefault on an empty sorted list gives 0.0. In that case no
                     // BeforeVersion entry means no upper bound can be met in the first pass.
-                    double after_max = doubleAfterVersionSplitList.LastOrDefault();
                     double before_max = doubleBeforeVersionSplitList.LastOrDefault();
+                    double after_max = doubleAfterVersionSplitList.LastOrDefault();
 
                     // First pass, upper bounds: the version must lie at or below a BeforeVersion
                     // value. It must also lie at or above the nearest AfterVersion value beneath
                     // that bound, if there is one. A found value of 0 is read as having no lower
                     // bound.
-                    if (!bResult && (doubleCurrentDrvVersion_Max <= after_max))
+                    if (!bResult && (doubleCurrentDrvVersion_Max <= before_max))
                     {
-                        foreach (var before in doubleAfterVersionSplitList)
+                        foreach (var before in doubleBeforeVersionSplitList)
                         {
                             // Picks the greatest AfterVersion strictly below this BeforeVersion
                             // bound, since the list was sorted ascending above.
-                            double data = doubleBeforeVersionSplitList.FindAll(x => x < before).LastOrDefault();
+                            double data = doubleAfterVersionSplitList.FindAll(x => x < before).LastOrDefault();
                             if (data == 0 || doubleCurrentDrvVersion_Max >= data)
                             {
                                 if (doubleCurrentDrvVersion_Max <= before)
@@ -753,13 +750,13 @@ namespace Device
                     // Second pass, lower bounds: the version must lie at or above an AfterVersion
                     // value. It must also lie at or below the nearest BeforeVersion value above
                     // that bound, where 0 means open-ended.
-                    if (!bResult && doubleCurrentDrvVersion_Max >= before_max)
+                    if (!bResult && doubleCurrentDrvVersion_Max >= after_max)
                     {
-                        foreach (var after in doubleBeforeVersionSplitList)
+                        foreach (var after in doubleAfterVersionSplitList)
                         {
                             // Picks the smallest BeforeVersion strictly above this AfterVersion
                             // bound.
-                            double data = doubleAfterVersionSplitList.FindAll(x => x > after).FirstOrDefault();
+                            double data = doubleBeforeVersionSplitList.FindAll(x => x > after).FirstOrDefault();
                             if (data == 0 || doubleCurrentDrvVersion_Max <= data)
                             {
                                 if (doubleCurrentDrvVersion_Max >= after)
