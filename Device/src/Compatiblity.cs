@@ -238,9 +238,9 @@ namespace Device
                                 {
                                     XmlNodeList speedTestNodeList = speedTestNode.SelectNodes("SpeedTest");
                                     oDeviceLimitInfo.speedTestInfo = new List<SpeedTestInfo>();
-                                    foreach (var speedTestInfo in speedTestNodeList)
+                                    foreach (var speedTestItem in speedTestNodeList)
                                     {
-                                        XmlNode speedTest = speedTestInfo as XmlNode;
+                                        XmlNode speedTest = speedTestItem as XmlNode;
                                         if (speedTest != null)
                                         {
                                             SpeedTestInfo tmpSpeedTest = new SpeedTestInfo();
