@@ -71,8 +71,8 @@ namespace Controll
             List<string> strUpdatedList = new List<string>();
             try
             {
-                string strJsonText = "";
-                string strMessage = "";
+                string strJsonText;
+                string strMessage;
                 if (oDllVersion == null || oDllVersion.Count == 0 || JsonControl.Get(strServerUrl + strGetListUrl, out strJsonText, out strMessage) != 0)
                 {
                     return strUpdatedList;
