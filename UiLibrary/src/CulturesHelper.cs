@@ -28,8 +28,6 @@ namespace UiLibrary
         public static void UpdateCulture(System.Windows.Window obj)
         {
 
-            List<ResourceDictionary> resourceDictionaryList = new List<ResourceDictionary>();
-
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
             // If no match is found, a fresh detached dictionary is cleared and filled, so the
             // window does not change. A merged entry with a null Source is passed over.
@@ -38,15 +36,13 @@ namespace UiLibrary
                 if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     ResourceDictionaryLanguageData = item;
-                    var e = item.MergedDictionaries.ToList();
                     break;
                 }
             }
 
             try
             {
-                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
-                StreamResourceInfo gg = new StreamResourceInfo();
+                StreamResourceInfo gg;
                 try
                 {
                     // GetResourceStream throws when the culture file does not exist as a resource,
@@ -81,23 +77,19 @@ namespace UiLibrary
         public static void UpdateCulture(System.Windows.Controls.UserControl obj)
         {
 
-            List<ResourceDictionary> resourceDictionaryList = new List<ResourceDictionary>();
-
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
             foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
             {
                 if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     ResourceDictionaryLanguageData = item;
-                    var e = item.MergedDictionaries.ToList();
                     break;
                 }
             }
 
             try
             {
-                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
-                StreamResourceInfo gg = new StreamResourceInfo();
+                StreamResourceInfo gg;
                 try
                 {
                     gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + Singleton.strCulture + ".xaml", UriKind.Absolute));
@@ -140,22 +132,18 @@ namespace UiLibrary
                 }
             }
 
-            List<ResourceDictionary> resourceDictionaryList = new List<ResourceDictionary>();
-
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
             foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
             {
                 if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     ResourceDictionaryLanguageData = item;
-                    var e = item.MergedDictionaries.ToList();
                     break;
                 }
             }
             try
             {
-                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
-                StreamResourceInfo gg = new StreamResourceInfo();
+                StreamResourceInfo gg;
                 try
                 {
                     gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
@@ -200,22 +188,18 @@ namespace UiLibrary
                 }
             }
 
-            List<ResourceDictionary> resourceDictionaryList = new List<ResourceDictionary>();
-
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
             foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
             {
                 if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
                     ResourceDictionaryLanguageData = item;
-                    var e = item.MergedDictionaries.ToList();
                     break;
                 }
             }
             try
             {
-                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
-                StreamResourceInfo gg = new StreamResourceInfo();
+                StreamResourceInfo gg;
                 try
                 {
                     gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));

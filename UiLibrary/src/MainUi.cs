@@ -159,8 +159,7 @@ namespace UiLibrary
 
             try
             {
-                string strCurrentPath = assemblyFolder;
-                var assemblyDeviceTemp = Assembly.LoadFile(strCurrentPath + "\\DeviceController\\DeviceController.dll");
+                var assemblyDeviceTemp = Assembly.LoadFile(assemblyFolder + "\\DeviceController\\DeviceController.dll");
                 // Once loaded through LoadFile, the controller assembly can still fail normal
                 // binding. This handler serves the already-loaded copy when its full name is
                 // requested. A new handler is added on each call.

@@ -211,10 +211,9 @@ namespace UiLibrary
                   // overlay hidden.
                   Singleton.mainWindowViewModel.bIsBusy = false;
 
-                  bool isJoin = resultThread.Join(30 * 1000);
                   // A timeout, a null result or an empty result leaves the main page showing, with
                   // nothing applied.
-                  if (!isJoin || oResult == null || oResult.Count() <= 0)//完成等30秒或者請求有沒有結果
+                  if (!resultThread.Join(30 * 1000) || oResult == null || oResult.Count() <= 0)//完成等30秒或者請求有沒有結果
                   {
                       return;
                   }

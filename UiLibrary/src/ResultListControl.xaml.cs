@@ -52,10 +52,8 @@ namespace UiLibrary
             oMsgWindow.Owner = Singleton.mainWindow;
             // This returns true only when the dialog sets DialogResult to true (its OK button);
             // closing the dialog returns false.
-            bool? o = oMsgWindow.ShowDialog();
-
             // Only an explicit true sends the report, so false and null both skip it.
-            if (o == true)
+            if (oMsgWindow.ShowDialog() == true)
             {
                 //-------------------------------------------------
                 // 送出報告

@@ -123,8 +123,8 @@ namespace UiLibrary.VIEWMODEL
                 {
                     // LanguageItem must not be null here, because IetfLanguageTag is read from it
                     // directly.
-                    CulturesHelper.UpdateCulture((Window)Singleton.mainWindow, m_LanguageItem.IetfLanguageTag);
-                    CulturesHelper.UpdateCulture((UserControl)Singleton.mainWindowViewModel.oResultListControl, m_LanguageItem.IetfLanguageTag);
+                    CulturesHelper.UpdateCulture(Singleton.mainWindow, m_LanguageItem.IetfLanguageTag);
+                    CulturesHelper.UpdateCulture(Singleton.mainWindowViewModel.oResultListControl, m_LanguageItem.IetfLanguageTag);
                     // WindowPointer is optional; when it is null, only the main window and the
                     // result list are relocalized.
                     if(WindowPointer!=null)
