@@ -25,13 +25,13 @@ namespace UiLibrary
         /// <summary>
         /// Uses the saved culture from Singleton.strCulture.
         /// </summary>
-        public static void UpdateCulture(System.Windows.Window obj)
+        public static void UpdateCulture(System.Windows.Window oWindow)
         {
 
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
             // If no match is found, a fresh detached dictionary is cleared and filled, so the
             // window does not change. A merged entry with a null Source is passed over.
-            foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
+            foreach (ResourceDictionary item in oWindow.Resources.MergedDictionaries.ToList())
             {
                 if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
@@ -42,25 +42,25 @@ namespace UiLibrary
 
             try
             {
-                StreamResourceInfo gg;
+                StreamResourceInfo oStreamInfo;
                 try
                 {
                     // GetResourceStream throws when the culture file does not exist as a resource,
-                    // and the catch falls back to en-US. A null result instead fails at gg.Stream,
+                    // and the catch falls back to en-US. A null result instead fails at oStreamInfo.Stream,
                     // which the outer catch swallows.
-                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + Singleton.strCulture + ".xaml", UriKind.Absolute));
+                    oStreamInfo = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + Singleton.strCulture + ".xaml", UriKind.Absolute));
 
                 }
                 catch
                 {
-                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                    oStreamInfo = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
                 }
 
 
                 XamlReader reader = new XamlReader();
                 // LoadAsync can return before the XAML is fully parsed. The dictionary is merged
                 // immediately and fills in as parsing continues.
-                ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                ResourceDictionary dictionary = reader.LoadAsync(oStreamInfo.Stream) as ResourceDictionary;
                 // Cleared only once the new culture is loaded, so a failure keeps the old strings.
                 ResourceDictionaryLanguageData.MergedDictionaries.Clear();
                 ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
@@ -74,11 +74,11 @@ namespace UiLibrary
         /// <summary>
         /// The same as the Window overload, applied to a UserControl.
         /// </summary>
-        public static void UpdateCulture(System.Windows.Controls.UserControl obj)
+        public static void UpdateCulture(System.Windows.Controls.UserControl oControl)
         {
 
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
-            foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
+            foreach (ResourceDictionary item in oControl.Resources.MergedDictionaries.ToList())
             {
                 if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
@@ -89,20 +89,20 @@ namespace UiLibrary
 
             try
             {
-                StreamResourceInfo gg;
+                StreamResourceInfo oStreamInfo;
                 try
                 {
-                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + Singleton.strCulture + ".xaml", UriKind.Absolute));
+                    oStreamInfo = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + Singleton.strCulture + ".xaml", UriKind.Absolute));
 
                 }
                 catch
                 {
-                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                    oStreamInfo = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
                 }
 
 
                 XamlReader reader = new XamlReader();
-                ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                ResourceDictionary dictionary = reader.LoadAsync(oStreamInfo.Stream) as ResourceDictionary;
                 // Cleared only once the new culture is loaded, so a failure keeps the old strings.
                 ResourceDictionaryLanguageData.MergedDictionaries.Clear();
                 ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
@@ -117,7 +117,7 @@ namespace UiLibrary
         /// Uses an explicit culture name instead of the saved one. This also ensures a CULTURE
         /// folder exists next to the assembly; failures are ignored.
         /// </summary>
-        public static void UpdateCulture(System.Windows.Window obj, string strCulture)
+        public static void UpdateCulture(System.Windows.Window oWindow, string strCulture)
         {
             DirectoryInfo culturePath = new DirectoryInfo(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\CULTURE");
 
@@ -133,7 +133,7 @@ namespace UiLibrary
             }
 
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
-            foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
+            foreach (ResourceDictionary item in oWindow.Resources.MergedDictionaries.ToList())
             {
                 if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
@@ -143,21 +143,21 @@ namespace UiLibrary
             }
             try
             {
-                StreamResourceInfo gg;
+                StreamResourceInfo oStreamInfo;
                 try
                 {
-                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
+                    oStreamInfo = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
 
                 }
                 catch
                 {
-                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                    oStreamInfo = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
 
                 }
 
 
                 XamlReader reader = new XamlReader();
-                ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                ResourceDictionary dictionary = reader.LoadAsync(oStreamInfo.Stream) as ResourceDictionary;
                 // Cleared only once the new culture is loaded, so a failure keeps the old strings.
                 ResourceDictionaryLanguageData.MergedDictionaries.Clear();
                 ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);
@@ -171,7 +171,7 @@ namespace UiLibrary
         /// <summary>
         /// The UserControl counterpart of the explicit-culture overload.
         /// </summary>
-        public static void UpdateCulture(System.Windows.Controls.UserControl obj, string strCulture)
+        public static void UpdateCulture(System.Windows.Controls.UserControl oControl, string strCulture)
         {
 
             DirectoryInfo culturePath = new DirectoryInfo(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\CULTURE");
@@ -189,7 +189,7 @@ namespace UiLibrary
             }
 
             ResourceDictionary ResourceDictionaryLanguageData = new ResourceDictionary();
-            foreach (ResourceDictionary item in obj.Resources.MergedDictionaries.ToList())
+            foreach (ResourceDictionary item in oControl.Resources.MergedDictionaries.ToList())
             {
                 if (item.Source != null && item.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
@@ -199,21 +199,21 @@ namespace UiLibrary
             }
             try
             {
-                StreamResourceInfo gg;
+                StreamResourceInfo oStreamInfo;
                 try
                 {
-                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
+                    oStreamInfo = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
 
                 }
                 catch
                 {
-                    gg = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
+                    oStreamInfo = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute));
 
                 }
 
 
                 XamlReader reader = new XamlReader();
-                ResourceDictionary dictionary = reader.LoadAsync(gg.Stream) as ResourceDictionary;
+                ResourceDictionary dictionary = reader.LoadAsync(oStreamInfo.Stream) as ResourceDictionary;
                 // Cleared only once the new culture is loaded, so a failure keeps the old strings.
                 ResourceDictionaryLanguageData.MergedDictionaries.Clear();
                 ResourceDictionaryLanguageData.MergedDictionaries.Add(dictionary);

@@ -62,7 +62,7 @@ namespace UiLibrary
                     {
                         // This picks the first name containing a vendor keyword. Example: with
                         // cards "Intel UHD" and "NVIDIA GeForce", the second one is chosen.
-                        var strDispalyCardNameTemp = oDispalyCardNameList.FirstOrDefault(x =>
+                        var oVendorDisplayCard = oDispalyCardNameList.FirstOrDefault(x =>
                         {
                             if (x.strDisplayCardName != null && (
                             x.strDisplayCardName.ToLower().Contains("nvidia") ||
@@ -79,9 +79,9 @@ namespace UiLibrary
                         // The element type is treated as a struct, so when nothing matches,
                         // FirstOrDefault returns a default whose name is null, and the fallback
                         // stays in place.
-                        if (strDispalyCardNameTemp.strDisplayCardName != null)
+                        if (oVendorDisplayCard.strDisplayCardName != null)
                         {
-                            strDisplayCardName = strDispalyCardNameTemp.strDisplayCardName;
+                            strDisplayCardName = oVendorDisplayCard.strDisplayCardName;
                         }                    
                     }
                     // These assignments run off the UI thread, so the view model's change
@@ -159,21 +159,21 @@ namespace UiLibrary
 
             try
             {
-                var assemblyDeviceTemp = Assembly.LoadFile(assemblyFolder + "\\DeviceController\\DeviceController.dll");
+                var assemblyDeviceController = Assembly.LoadFile(assemblyFolder + "\\DeviceController\\DeviceController.dll");
                 // Once loaded through LoadFile, the controller assembly can still fail normal
                 // binding. This handler serves the already-loaded copy when its full name is
                 // requested. A new handler is added on each call.
                 AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
                 {
-                    if (e.Name == assemblyDeviceTemp.GetName().FullName)
+                    if (e.Name == assemblyDeviceController.GetName().FullName)
                     {
-                        return assemblyDeviceTemp;
+                        return assemblyDeviceController;
                     }
                     return null;
                 };
                 // The type name must match exactly. CreateInstance returns null if the type is not
                 // found.
-                _DeviceController = (DeviceControllerInterface.IDeviceControllerInterface)assemblyDeviceTemp.CreateInstance("Controll.DeviceController");
+                _DeviceController = (DeviceControllerInterface.IDeviceControllerInterface)assemblyDeviceController.CreateInstance("Controll.DeviceController");
 
             }
             catch (Exception ex)
@@ -203,11 +203,11 @@ namespace UiLibrary
                             var oProductUrl = oSingelDeviceInfo.FirstOrDefault(x => x.Key.Equals("DeviceUrl", StringComparison.InvariantCultureIgnoreCase));
                             if (oProductUrl.Value != null)
                             {
-                                var oBluetoothDeviceName = oSingelDeviceInfo.FirstOrDefault(x => x.Key.Equals("strDeviceName", StringComparison.InvariantCultureIgnoreCase));
-                                if (oBluetoothDeviceName.Value != null)
+                                var oDeviceName = oSingelDeviceInfo.FirstOrDefault(x => x.Key.Equals("strDeviceName", StringComparison.InvariantCultureIgnoreCase));
+                                if (oDeviceName.Value != null)
                                 {
-                                    var oBluetoothDeviceJpName = oSingelDeviceInfo.FirstOrDefault(x => x.Key.Equals("strDeviceNameJp", StringComparison.InvariantCultureIgnoreCase));
-                                    if (oBluetoothDeviceJpName.Value != null)
+                                    var oDeviceJpName = oSingelDeviceInfo.FirstOrDefault(x => x.Key.Equals("strDeviceNameJp", StringComparison.InvariantCultureIgnoreCase));
+                                    if (oDeviceJpName.Value != null)
                                     {
                                         var oProductName = oSingelDeviceInfo.FirstOrDefault(x => x.Key.Equals("strProductName", StringComparison.InvariantCultureIgnoreCase));
                                         if (oProductName.Value != null)
@@ -218,7 +218,7 @@ namespace UiLibrary
                                                 // The values are cast with "as", so a key holding
                                                 // the wrong type still yields a null field rather
                                                 // than a skip.
-                                                DeviceItemViewModel _DeviceItemViewModel = new DeviceItemViewModel(oBluetoothDeviceName.Value as string, oBluetoothDeviceJpName.Value as string);
+                                                DeviceItemViewModel _DeviceItemViewModel = new DeviceItemViewModel(oDeviceName.Value as string, oDeviceJpName.Value as string);
                                                 _DeviceItemViewModel.strDeviceProductUrl = oProductUrl.Value as string;
                                                 _DeviceItemViewModel.strDeviceProductName = oProductName.Value as string;
                                                 _DeviceItemViewModel.oDeviceImage = Tool.LoadImage(oImage.Value as byte[]);

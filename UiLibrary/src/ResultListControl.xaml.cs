@@ -57,7 +57,7 @@ namespace UiLibrary
             {
                 //-------------------------------------------------
                 // 送出報告
-                List<string> DeviceFileList = new List<string>();
+                List<string> DeviceNameList = new List<string>();
 
                 //-------------------------------------------------
                 // 目前選擇的設備
@@ -68,14 +68,14 @@ namespace UiLibrary
                 {
                     // Only the names of devices whose bSelectDevice is set are reported. With none
                     // selected, SendReport still runs with an empty list.
-                    DeviceFileList = SelectedDeviceResult.ToList().Select(x => x.strDeviceName).ToList();
+                    DeviceNameList = SelectedDeviceResult.ToList().Select(x => x.strDeviceName).ToList();
                     // Null or empty names are dropped, so the list may end up shorter than the
                     // selection, or empty.
-                    DeviceFileList.RemoveAll(x => string.IsNullOrEmpty(x));
+                    DeviceNameList.RemoveAll(x => string.IsNullOrEmpty(x));
                 }
 
                 //-------------------------------------------------
-                if (Singleton.DeviceController.SendReport(DeviceFileList) == false)
+                if (Singleton.DeviceController.SendReport(DeviceNameList) == false)
                 {
                     // 送出失敗
                     MessageWindow oMsgWindow1 = new MessageWindow(new MessageVm()
@@ -152,38 +152,38 @@ namespace UiLibrary
                 // LAB_REPORT_RESULT must hold exactly one "[...]" segment. For "A [B] C" this
                 // gives "A ", the link text "B" and " C". A missing "[" or "]", or a missing
                 // resource, throws, and the catch leaves SendInfo empty.
-                string Message1 = OrgMessage.Split('[')[0];
-                string Message2 = OrgMessage.Split('[')[1].Split(']')[0];
-                string Message3 = OrgMessage.Split('[')[1].Split(']')[1];
+                string strTextBeforeLink = OrgMessage.Split('[')[0];
+                string strLinkText = OrgMessage.Split('[')[1].Split(']')[0];
+                string strTextAfterLink = OrgMessage.Split('[')[1].Split(']')[1];
 
                 //-------------------------------------------------
                 // 變成StackPanel裡面有 3個Information
-                TextBlock oT1 = new TextBlock();
-                oT1.Text = Message1;
-                oT1.FontSize = 12;
-                // This is opaque grey, shared with oT3 so both plain text parts match.
-                oT1.Foreground = new SolidColorBrush(Color.FromArgb(0xFF, 0xB4, 0xB4, 0xB4));
+                TextBlock oTextBeforeLink = new TextBlock();
+                oTextBeforeLink.Text = strTextBeforeLink;
+                oTextBeforeLink.FontSize = 12;
+                // This is opaque grey, shared with oTextAfterLink so both plain text parts match.
+                oTextBeforeLink.Foreground = new SolidColorBrush(Color.FromArgb(0xFF, 0xB4, 0xB4, 0xB4));
 
-                TextBlock oT3 = new TextBlock();
-                oT3.Text = Message3;
-                oT3.FontSize = 12;
-                oT3.Foreground = new SolidColorBrush(Color.FromArgb(0xFF, 0xB4, 0xB4, 0xB4));
+                TextBlock oTextAfterLink = new TextBlock();
+                oTextAfterLink.Text = strTextAfterLink;
+                oTextAfterLink.FontSize = 12;
+                oTextAfterLink.Foreground = new SolidColorBrush(Color.FromArgb(0xFF, 0xB4, 0xB4, 0xB4));
 
                 // Add Website
-                TextBlock oT2 = new TextBlock();
-                oT2.FontSize = 12;
+                TextBlock oLinkText = new TextBlock();
+                oLinkText.FontSize = 12;
                 // The Hyperlink raises RequestNavigate only when NavigateUri is set. The click is
                 // handled by RequestNavigateEventHandler, which asks about sending the report.
-                Hyperlink link = new Hyperlink(new Run(Message2)) { NavigateUri = new Uri("https://www.vendor-site.example") };
+                Hyperlink link = new Hyperlink(new Run(strLinkText)) { NavigateUri = new Uri("https://www.vendor-site.example") };
                 link.RequestNavigate += new RequestNavigateEventHandler(RequestNavigateEventHandler);
-                oT2.Inlines.Add(link);
+                oLinkText.Inlines.Add(link);
 
 
                 // Adding in this order keeps the sentence readable: the text before the link, then
                 // the link, then the text after it.
-                SendInfo.Children.Add(oT1);
-                SendInfo.Children.Add(oT2);
-                SendInfo.Children.Add(oT3);
+                SendInfo.Children.Add(oTextBeforeLink);
+                SendInfo.Children.Add(oLinkText);
+                SendInfo.Children.Add(oTextAfterLink);
             }
             catch { }
         }
@@ -207,17 +207,17 @@ namespace UiLibrary
                 {
                     // Handlers are detached before clearing so that removed items no longer call
                     // back into this control.
-                    foreach (var x in DeviceTestResultPanel_A.Children)
+                    foreach (var oChild in DeviceTestResultPanel_A.Children)
                     {
                         try
                         {
-                            if (x is ResultListControlItem)
+                            if (oChild is ResultListControlItem)
                             {
-                                ResultListControlItem y = x as ResultListControlItem;
-                                if (y != null)
+                                ResultListControlItem oItem = oChild as ResultListControlItem;
+                                if (oItem != null)
                                 {
                                     // Removing a handler that was never attached has no effect.
-                                    y.oCallBackCheckEvent -= ResultItemCheckBoxEvent; ;
+                                    oItem.oCallBackCheckEvent -= ResultItemCheckBoxEvent; ;
                                 }
                             }
                         }
@@ -247,11 +247,11 @@ namespace UiLibrary
 
                         //-------------------------------------------------
                         //加進去呈現給用戶
-                        ResultListControlItem Controller = new ResultListControlItem(ResultData);
+                        ResultListControlItem oResultItem = new ResultListControlItem(ResultData);
                         // The callback reports opening and closing of the item so that the other
                         // rows and the detail panel can react.
-                        Controller.oCallBackCheckEvent += ResultItemCheckBoxEvent;
-                        DeviceTestResultPanel_A.Children.Add(Controller);
+                        oResultItem.oCallBackCheckEvent += ResultItemCheckBoxEvent;
+                        DeviceTestResultPanel_A.Children.Add(oResultItem);
                         // k advances only after a successful Add, so a row that throws does not
                         // shift the striping.
                         k++;
@@ -321,19 +321,19 @@ namespace UiLibrary
 
                     //------------------------------------------------
                     // 把敘述放上
-                    foreach (string v in vm.Advice)
+                    foreach (string strAdvice in vm.Advice)
                     {
                         //------------------------------------------------
                         // 增加顯示資訊
-                        TextBlock tmp = new TextBlock();
+                        TextBlock oAdviceText = new TextBlock();
                         // Each advice string becomes its own wrapped line with a leading mark.
-                        tmp.Text = "。  " + v;
-                        tmp.TextWrapping = System.Windows.TextWrapping.Wrap;
-                        tmp.FontSize = 12;
-                        tmp.Margin = new Thickness(24, 0, 24, 0);
+                        oAdviceText.Text = "。  " + strAdvice;
+                        oAdviceText.TextWrapping = System.Windows.TextWrapping.Wrap;
+                        oAdviceText.FontSize = 12;
+                        oAdviceText.Margin = new Thickness(24, 0, 24, 0);
                         // An alpha of 0xC8 (200 of 255) makes the light grey about 78% opaque.
-                        tmp.Foreground = new SolidColorBrush(Color.FromArgb(0xC8, 0xDC, 0xDC, 0xDC));
-                        DeviceTestResultPanel_B.Children.Add(tmp);
+                        oAdviceText.Foreground = new SolidColorBrush(Color.FromArgb(0xC8, 0xDC, 0xDC, 0xDC));
+                        DeviceTestResultPanel_B.Children.Add(oAdviceText);
                     }
                 }
 
@@ -342,20 +342,20 @@ namespace UiLibrary
                 if (DeviceTestResultPanel_A.Children != null && DeviceTestResultPanel_A.Children.Count > 0)
                 {
                     List<Storyboard> AnimationList = new List<Storyboard>();
-                    foreach (var x in DeviceTestResultPanel_A.Children)
+                    foreach (var oChild in DeviceTestResultPanel_A.Children)
                     {
                         try
                         {
                             // Only ResultListControlItem children take part; the item that raised
                             // the event is never animated here.
-                            if (x is ResultListControlItem)
+                            if (oChild is ResultListControlItem)
                             {
                                 //------------------------------------------------
                                 // 把非被按選的項目關起來
-                                ResultListControlItem tmp = x as ResultListControlItem;
+                                ResultListControlItem oItem = oChild as ResultListControlItem;
 
                                 //------------------------------------------------
-                                if ((tmp != null) && (tmp != CurrentItem))
+                                if ((oItem != null) && (oItem != CurrentItem))
                                 {
                                     //--------------------
                                     // 打開，按下自己時淡出
@@ -363,12 +363,12 @@ namespace UiLibrary
                                     {
                                         // While one item is open, every other item fades out, and
                                         // they fade back in when it closes.
-                                        tmp.FadeOutAnimation();
+                                        oItem.FadeOutAnimation();
                                     }
                                     else
                                     {
                                         // 把自己打開時淡入
-                                        tmp.FadeInAnimation();
+                                        oItem.FadeInAnimation();
                                     }
                                 }
                             }
@@ -392,12 +392,12 @@ namespace UiLibrary
 
                     //-------------------------------------------------
                     // 開始播放Storyboard
-                    foreach (Storyboard x in AnimationList)
+                    foreach (Storyboard oStoryboard in AnimationList)
                     {
                         try
                         {
                             // Begin(this) scopes the storyboard's target names to this control.
-                            x.Begin(this);
+                            oStoryboard.Begin(this);
                         }
                         catch { }
                     }

@@ -31,9 +31,9 @@ namespace UiLibrary
         {
             get
             {
-                using (System.IO.StreamReader sw = new System.IO.StreamReader(LanguagePath))
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(LanguagePath))
                 {
-                    string strData = sw.ReadToEnd();
+                    string strData = sr.ReadToEnd();
                     if (!string.IsNullOrEmpty(strData))
                     {
                         m_strCulture = strData;

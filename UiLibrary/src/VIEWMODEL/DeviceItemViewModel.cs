@@ -1051,9 +1051,9 @@ namespace UiLibrary.VIEWMODEL
             bool bIsMoherBoardPointWhiteListExist = false;
             bIsMoherBoardPointWhiteListExist = this.DetectResult.TryGetValue("MotherBoardInfo_WhiteList", out bIsMoherBoardPointWhiteList);
             //如果是Intel平台，获取是否低于3.6G
-            bool bIp670Or660PointTestExist = false;
-            bool bCPUIsGreatThan6000PointTestPass = false;
-            bIp670Or660PointTestExist = this.DetectResult.TryGetValue("IsIntelCpuLowerThanI3_6000_1080", out bCPUIsGreatThan6000PointTestPass);
+            bool bIsIntelCpuLowerThanI3_6000Exist = false;
+            bool bIsIntelCpuLowerThanI3_6000 = false;
+            bIsIntelCpuLowerThanI3_6000Exist = this.DetectResult.TryGetValue("IsIntelCpuLowerThanI3_6000_1080", out bIsIntelCpuLowerThanI3_6000);
             /*是否存在测试
              存在条件：1.AmdDg存在   2.Amd存在   3.AmdBlack存在  4.AmdWhite存在
             */
@@ -1089,7 +1089,7 @@ namespace UiLibrary.VIEWMODEL
                 // Without either list decision, the board passes when the
                 // IsIntelCpuLowerThanI3_6000_1080 key is present with the value false, or when
                 // both AMD keys are present and true.
-                if ((bIp670Or660PointTestExist && !bCPUIsGreatThan6000PointTestPass)
+                if ((bIsIntelCpuLowerThanI3_6000Exist && !bIsIntelCpuLowerThanI3_6000)
                     || (bIsAmdMoherBoardPointTestExist && bIsAmdMoherBoardPointTestPass && bIsAmdMoherBoardTypeExist && bIsAmdMoherBoardType))
                 {
                     nMotherBoardCompatibilityTestResultType = 2;
@@ -1138,12 +1138,12 @@ namespace UiLibrary.VIEWMODEL
 
             #region 操作系统相关测试
             //操作系统检测 操作系统兼容性是否存在操作系统兼容性测试
-            bool bOS64BitTestPass = false;
-            bool bOS64BitTestExist = false;
-            bOS64BitTestExist = this.DetectResult.TryGetValue("oOsInfo_ENUM", out bOS64BitTestPass);
-            bool bTestOsInfo = false;
-            bool bTestOsInfoExist = false;
-            bTestOsInfoExist = this.DetectResult.TryGetValue("StandAloneModeAllow", out bTestOsInfo);
+            bool bOsInfoEnumTestPass = false;
+            bool bOsInfoEnumTestExist = false;
+            bOsInfoEnumTestExist = this.DetectResult.TryGetValue("oOsInfo_ENUM", out bOsInfoEnumTestPass);
+            bool bStandAloneModeAllow = false;
+            bool bStandAloneModeAllowExist = false;
+            bStandAloneModeAllowExist = this.DetectResult.TryGetValue("StandAloneModeAllow", out bStandAloneModeAllow);
             bool bIsUVCOperaSysAllow = false;
             bool bIsUVCOperaSysAllowExist = false;
             bIsUVCOperaSysAllowExist = this.DetectResult.TryGetValue("UvcDevice", out bIsUVCOperaSysAllow);
@@ -1160,14 +1160,14 @@ namespace UiLibrary.VIEWMODEL
             /*是否通过测试判断*/
             // A missing PcType key counts as a pass.
             bPcTypeTestPass = !bPcTypeIpcTestExist || (bPcTypeIpcTestExist && bPcTypeIpcTestPass);
-            bOsInfoTestExist = (bOS64BitTestExist || bBit64ExcuTestExist);
+            bOsInfoTestExist = (bOsInfoEnumTestExist || bBit64ExcuTestExist);
             // Passing needs oOsInfo_ENUM present and true; bIsX64 is checked only when present.
             // With only bIsX64 present, the category exists but fails.
-            bOsInfoTestPass  = (bOS64BitTestExist && bOS64BitTestPass && ((bBit64ExcuTestExist && bBit64ExcuTestPass) || !bBit64ExcuTestExist));
+            bOsInfoTestPass  = (bOsInfoEnumTestExist && bOsInfoEnumTestPass && ((bBit64ExcuTestExist && bBit64ExcuTestPass) || !bBit64ExcuTestExist));
 
             // 1 when StandAloneModeAllow or UvcDevice is present and true, otherwise 0. It only
             // chooses which advice line follows an OS failure.
-            int nUvcType = (!(bTestOsInfoExist && bTestOsInfo) && !(bIsUVCOperaSysAllowExist && bIsUVCOperaSysAllow)) ? 0 : 1;//USB COM连接时 该OS不支持时 通过但是附加一个提示信息
+            int nUvcType = (!(bStandAloneModeAllowExist && bStandAloneModeAllow) && !(bIsUVCOperaSysAllowExist && bIsUVCOperaSysAllow)) ? 0 : 1;//USB COM连接时 该OS不支持时 通过但是附加一个提示信息
             nOsInfoTestResultType = nUvcType;
             //增加PcType的兼容性测试，结合“操作系统是否64位的测试”给出最终的结果
             /*显示信息*/
@@ -1193,7 +1193,7 @@ namespace UiLibrary.VIEWMODEL
                         oDeviceResultRecommand_OSInfo.TestDes = Singleton.mainWindow.TryFindResource("LAB_TEST_OS") as string;
                         oDeviceResultRecommand_OSInfo.TestDesLong = Singleton.mainWindow.TryFindResource("LAB_TEST_DETIAL_OS_BIT_FAIL") as string;
                     }
-                    else if (!bOS64BitTestPass)                          //操作系统报错，无法检查所用操作系统
+                    else if (!bOsInfoEnumTestPass)                          //操作系统报错，无法检查所用操作系统
                     {
                         oDeviceResultRecommand_OSInfo.TestDes = Singleton.mainWindow.TryFindResource("LAB_TEST_OS") as string;
                         oDeviceResultRecommand_OSInfo.TestDesLong = Singleton.mainWindow.TryFindResource("LAB_TEST_DETIAL_OS_FAIL") as string;

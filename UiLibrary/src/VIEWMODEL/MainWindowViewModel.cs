@@ -34,14 +34,14 @@ namespace UiLibrary.VIEWMODEL
                         SelectDeviceItemList = new ObservableCollection<SelectDeviceItem>();
                     }
                     SelectDeviceItemList.Clear();
-                    ObservableCollection<SelectDeviceItem> tempSourceSelectDeviceItemList = new ObservableCollection<SelectDeviceItem>();
-                    foreach (DeviceItemViewModel obj in Singleton.DeviceList)
+                    ObservableCollection<SelectDeviceItem> oNewSelectDeviceItemList = new ObservableCollection<SelectDeviceItem>();
+                    foreach (DeviceItemViewModel device in Singleton.DeviceList)
                     {
-                        tempSourceSelectDeviceItemList.Add(new SelectDeviceItem(obj));
+                        oNewSelectDeviceItemList.Add(new SelectDeviceItem(device));
                     }
                     // The whole collection is replaced rather than filled in place, so the setter
                     // raises change notices for the list and for bEnableStart.
-                    SelectDeviceItemList = tempSourceSelectDeviceItemList;
+                    SelectDeviceItemList = oNewSelectDeviceItemList;
                 }
                 catch
                 { }
@@ -63,18 +63,18 @@ namespace UiLibrary.VIEWMODEL
                         AnalyzeDeviceItemList = new ObservableCollection<AnalzyeDeviceItem>();
                     }
                     AnalyzeDeviceItemList.Clear();
-                    ObservableCollection<AnalzyeDeviceItem> tempSourceSelectDeviceItemList = new ObservableCollection<AnalzyeDeviceItem>();
-                    foreach (DeviceItemViewModel obj in Singleton.DeviceList)
+                    ObservableCollection<AnalzyeDeviceItem> oNewAnalyzeDeviceItemList = new ObservableCollection<AnalzyeDeviceItem>();
+                    foreach (DeviceItemViewModel device in Singleton.DeviceList)
                     {
-                        if (obj != null)
+                        if (device != null)
                         {
-                            if (obj.bSelectDevice)
+                            if (device.bSelectDevice)
                             {
-                                tempSourceSelectDeviceItemList.Add(new AnalzyeDeviceItem(obj));
+                                oNewAnalyzeDeviceItemList.Add(new AnalzyeDeviceItem(device));
                             }
                         }
                     }
-                    AnalyzeDeviceItemList = tempSourceSelectDeviceItemList;
+                    AnalyzeDeviceItemList = oNewAnalyzeDeviceItemList;
                     // This runs the AnalyzeDeviceItem setter, which marks the matching device and
                     // swaps the result control. If the list is empty the value is null, the
                     // setter's loop throws on the first selected device and the exception is
@@ -113,20 +113,20 @@ namespace UiLibrary.VIEWMODEL
                 m_AnalyzeDeviceItem = value;
                 try
                 {
-                    foreach (DeviceItemViewModel obj in Singleton.DeviceList)
+                    foreach (DeviceItemViewModel device in Singleton.DeviceList)
                     {
-                        if (obj != null)
+                        if (device != null)
                         {
-                            if (obj.bSelectDevice)
+                            if (device.bSelectDevice)
                             {
                                 // Compares by reference against the item's DataContext. An item
                                 // that wraps a different object never matches.
-                                obj.bIsAnalyzeSelect = obj == m_AnalyzeDeviceItem?.DataContext;
-                                if (obj.bIsAnalyzeSelect)
+                                device.bIsAnalyzeSelect = device == m_AnalyzeDeviceItem?.DataContext;
+                                if (device.bIsAnalyzeSelect)
                                 {
                                     // Setting the property replaces the grid content, so the grid
                                     // ends up holding the result control of the matching device.
-                                    oResultListControl = obj.resultListItem;
+                                    oResultListControl = device.resultListItem;
                                 }
                             }
                         }
@@ -148,16 +148,16 @@ namespace UiLibrary.VIEWMODEL
         {
             try
             {
-                foreach (DeviceItemViewModel obj in Singleton.DeviceList)
+                foreach (DeviceItemViewModel device in Singleton.DeviceList)
                 {
-                    if (obj != null)
+                    if (device != null)
                     {
-                        if (obj.bSelectDevice)
+                        if (device.bSelectDevice)
                         {
-                            obj.bIsAnalyzeSelect = obj == m_AnalyzeDeviceItem?.DataContext;
-                            if (obj.bIsAnalyzeSelect)
+                            device.bIsAnalyzeSelect = device == m_AnalyzeDeviceItem?.DataContext;
+                            if (device.bIsAnalyzeSelect)
                             {
-                                oResultListControl = obj.resultListItem;
+                                oResultListControl = device.resultListItem;
                             }
                         }
                     }
