@@ -427,8 +427,8 @@ namespace UiLibrary
                 Storyboard s = this.TryFindResource("DetialFadeOut") as Storyboard;
                 // Children are cleared on completion instead of up front, so the details stay
                 // visible while they fade.
-                s.Completed -= S_Completed;   // the storyboard is shared: one handler at a time
-                s.Completed += S_Completed;
+                s.Completed -= DetialFadeOut_Completed;   // the storyboard is shared: one handler at a time
+                s.Completed += DetialFadeOut_Completed;
                 s.Begin();
             }
             catch { }
@@ -439,7 +439,7 @@ namespace UiLibrary
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void S_Completed(object sender, EventArgs e)
+        private void DetialFadeOut_Completed(object sender, EventArgs e)
         {
             try
             {
@@ -461,8 +461,8 @@ namespace UiLibrary
                 // TimeSpan(0,0,0,0,200) is 200 ms.
                 s.BeginTime = new TimeSpan(0, 0, 0, 0, 200);
                 // Once the fade-in completes, the panel height is set to 30.
-                s.Completed -= S_Completed1;
-                s.Completed += S_Completed1;
+                s.Completed -= DetialFadeIn_Completed;
+                s.Completed += DetialFadeIn_Completed;
                 s.Begin();
             }
             catch { }
@@ -473,7 +473,7 @@ namespace UiLibrary
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void S_Completed1(object sender, EventArgs e)
+        private void DetialFadeIn_Completed(object sender, EventArgs e)
         {
             // This height contrasts with the 201 set when an item is closed.
             DeviceTestResultPanelX.Height = 30;
