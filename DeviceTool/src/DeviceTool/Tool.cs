@@ -51,7 +51,6 @@ namespace DeviceTool
         {
             Stream oReturnStream = null;
             string inamespaceName = "";
-            var tmplist = assmbly.GetManifestResourceNames();
             foreach (var name in assmbly.GetManifestResourceNames())
             {
                 // This is a substring match and the first hit wins, so a short file name can pick
