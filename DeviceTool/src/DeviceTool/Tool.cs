@@ -147,7 +147,7 @@ namespace DeviceTool
         {
             try
             {
-                lock (m_lock2)
+                lock (m_lockPcInfo)
                 {
                     //判斷LOG資料夾是否存在，如不存在則建立
                     if (!Directory.Exists(Directory.GetCurrentDirectory() + "\\LOG"))
@@ -168,7 +168,7 @@ namespace DeviceTool
         {
             try
             {
-                lock (m_lock3)
+                lock (m_lockThunderboltInfo)
                 {
                     //判斷LOG資料夾是否存在，如不存在則建立
                     if (!Directory.Exists(Directory.GetCurrentDirectory() + "\\LOG"))
@@ -237,7 +237,7 @@ namespace DeviceTool
             }
         }
         public static object m_lock = new object();
-        public static object m_lock2 = new object();
-        public static object m_lock3 = new object();        
+        public static object m_lockPcInfo = new object();
+        public static object m_lockThunderboltInfo = new object();        
     }
 }
