@@ -5,14 +5,12 @@ namespace Parameter {
 		public string strVersion = "";
 		public Vga() {
 			VgaList = new System.Collections.Generic.List<Parameter.VgaInfo>();
-			System.DateTime now = System.DateTime.Now;
-			strCreateDate = now.Ticks.ToString();
+			strCreateDate = System.DateTime.Now.Ticks.ToString();
 			strVersion = "0.0.0.0";
 		}
 		public Vga(string _strVersion) {
 			VgaList = new System.Collections.Generic.List<Parameter.VgaInfo>();
-			System.DateTime now = System.DateTime.Now;
-			strCreateDate = now.ToString("yyyy-MM-dd HH:mm:ss");
+			strCreateDate = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 			strVersion = _strVersion;
 		}
 	}
