@@ -487,9 +487,8 @@ namespace PlatformAbility
 
                         if (!string.IsNullOrEmpty(strCSDVersion))
                         {
-                            var _tempStr = Regex.Match(strCSDVersion, @"\d+").Value;
                             int _tempInt = 0;
-                            if (int.TryParse(_tempStr, out _tempInt))
+                            if (int.TryParse(Regex.Match(strCSDVersion, @"\d+").Value, out _tempInt))
                             {
                                 dVersion += _tempInt;
                             }
@@ -528,8 +527,7 @@ namespace PlatformAbility
                     // Windows 8.1 64-bit gives 63000 + 100 = 63100. That has no OS_ENUM field, so
                     // GetDescription returns "" and the fallback below replaces it with Other and
                     // ProductName.
-                    var ret = (OS_ENUM)(int)dVersion;
-                    osObj.strOsFormatName       = GetDescription(osObj.eTag = ret);
+                    osObj.strOsFormatName       = GetDescription(osObj.eTag = (OS_ENUM)(int)dVersion);
                 }
             }
             catch (Exception ex)
