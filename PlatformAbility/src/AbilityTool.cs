@@ -209,13 +209,13 @@ namespace PlatformAbility
             // 备用检测方案
             else
             {
-                string str = "Name";
+                string strName = "Name";
 
-                // Only existence is checked here, so the contents of str are not used afterwards.
-                bRet = GetPCInfo("Win32_Battery", ref str, true);     // 通过检测电池判断
+                // Only existence is checked here, so the contents of strName are not used afterwards.
+                bRet = GetPCInfo("Win32_Battery", ref strName, true);     // 通过检测电池判断
                 if (!bRet)
                 {
-                    bRet = GetPCInfo("Win32_PortableBattery", ref str, true);     // 通过检测电池判断
+                    bRet = GetPCInfo("Win32_PortableBattery", ref strName, true);     // 通过检测电池判断
                 }
             }
 
@@ -225,16 +225,16 @@ namespace PlatformAbility
         /// <summary>获取cpu名</summary>
         public static string GetCpuName()
         {
-            string str = "Name";
+            string strCpuName = "Name";
             try
             {
-                GetPCInfo("Win32_Processor", ref str, false);
+                GetPCInfo("Win32_Processor", ref strCpuName, false);
             }
             catch (Exception) { }
 
-            // Returns whatever GetPCInfo left in str: the processor Name, "" after an exception
+            // Returns whatever GetPCInfo left in strCpuName: the processor Name, "" after an exception
             // there, or the input string if no instance matched.
-            return str;
+            return strCpuName;
         }
 
         /// <summary>获取主机内存合计(GB)</summary>
@@ -259,7 +259,7 @@ namespace PlatformAbility
         /// <summary>获取显卡名称集合</summary>
         public static List<DisplayCardInfo> GetDisplayCardNameList()
         {
-            string str      = "";
+            string strDescription = "";
             List<DisplayCardInfo> list = new List<DisplayCardInfo>();
 
             try
@@ -268,29 +268,29 @@ namespace PlatformAbility
                 // one is tried only when the first query fails.
                 if (!GetPCDisplayCardInfo(ref list, false))
                 {
-                    str = "Description";
-                    if (GetPCInfo("Win32_DisplayConfiguration", ref str, false))
+                    strDescription = "Description";
+                    if (GetPCInfo("Win32_DisplayConfiguration", ref strDescription, false))
                     {
-                        if (!string.IsNullOrWhiteSpace(str))
+                        if (!string.IsNullOrWhiteSpace(strDescription))
                         {
                             // The name comparison ignores case, so the same adapter name is not
                             // added twice.
-                            if (-1 == list.FindIndex(x => (!string.IsNullOrWhiteSpace(x.strDisplayCardName) && x.strDisplayCardName.Equals(str, StringComparison.InvariantCultureIgnoreCase))))
+                            if (-1 == list.FindIndex(x => (!string.IsNullOrWhiteSpace(x.strDisplayCardName) && x.strDisplayCardName.Equals(strDescription, StringComparison.InvariantCultureIgnoreCase))))
                             {
-                                list.Add(new DisplayCardInfo { strDisplayCardName = str });
+                                list.Add(new DisplayCardInfo { strDisplayCardName = strDescription });
                             }
                         }
                     }
                     else
                     {
-                        str         = "Description";
-                        if (GetPCInfo("Win32_DisplayControllerConfiguration", ref str, false))
+                        strDescription = "Description";
+                        if (GetPCInfo("Win32_DisplayControllerConfiguration", ref strDescription, false))
                         {
-                            if (!string.IsNullOrWhiteSpace(str))
+                            if (!string.IsNullOrWhiteSpace(strDescription))
                             {
-                                if (-1 == list.FindIndex(x => (!string.IsNullOrWhiteSpace(x.strDisplayCardName) && x.strDisplayCardName.Equals(str, StringComparison.InvariantCultureIgnoreCase))))
+                                if (-1 == list.FindIndex(x => (!string.IsNullOrWhiteSpace(x.strDisplayCardName) && x.strDisplayCardName.Equals(strDescription, StringComparison.InvariantCultureIgnoreCase))))
                                 {
-                                    list.Add(new DisplayCardInfo { strDisplayCardName = str });
+                                    list.Add(new DisplayCardInfo { strDisplayCardName = strDescription });
                                 }
                             }
                         }
@@ -378,7 +378,7 @@ namespace PlatformAbility
             try
             {
                 ManagementObjectSearcher s          = new ManagementObjectSearcher("select * from Win32_VideoController");
-                List<DisplayCardInfo> tmpList       = new List<DisplayCardInfo>();
+                List<DisplayCardInfo> oControllerList = new List<DisplayCardInfo>();
                 foreach (ManagementObject m in s.Get())
                 {
                     if (m.Properties.Count <= 0)
@@ -402,12 +402,12 @@ namespace PlatformAbility
                             info.strPnpid           = p.Value.ToString();
                         }
                     }
-                    tmpList.Add(info);
+                    oControllerList.Add(info);
                 }
 
                 // Entries without a name are dropped. Compatibility and PNP id may still be null
                 // in kept entries.
-                foreach (DisplayCardInfo info in tmpList)
+                foreach (DisplayCardInfo info in oControllerList)
                 {
                     // 搜集有效值
                     if (!string.IsNullOrWhiteSpace(info.strDisplayCardName))
@@ -487,10 +487,10 @@ namespace PlatformAbility
 
                         if (!string.IsNullOrEmpty(strCSDVersion))
                         {
-                            int _tempInt = 0;
-                            if (int.TryParse(Regex.Match(strCSDVersion, @"\d+").Value, out _tempInt))
+                            int nServicePack = 0;
+                            if (int.TryParse(Regex.Match(strCSDVersion, @"\d+").Value, out nServicePack))
                             {
-                                dVersion += _tempInt;
+                                dVersion += nServicePack;
                             }
                         }
 
@@ -600,11 +600,11 @@ namespace PlatformAbility
             {
                 // Returns the first code in 1..24 from the first enclosure, matching the
                 // ChassisTypes values. If no code is in range, the result is Unknown.
-                foreach (int capability in (ushort[])mo["ChassisTypes"])
+                foreach (int nChassisType in (ushort[])mo["ChassisTypes"])
                 {
-                    if (capability > 0 && capability < 25)
+                    if (nChassisType > 0 && nChassisType < 25)
                     {
-                        return (ChassisTypes)capability;
+                        return (ChassisTypes)nChassisType;
                     }
                 }
             }
