@@ -56,7 +56,7 @@ namespace PlatformInfoLibrary
                 if (Tool.CheckInternetConnection("http://www.microsoft.com"))
                 {
                     Cpu oServerCpu = new Cpu();
-                    string strStatusCode = "";
+                    string strStatusCode;
                     // The embedded text has already been parsed, so its variable is reused to
                     // receive the server response.
                     if (Tool.Get(strServer + strCpuListUrl, out strCpuStringFormEmbeded, out strStatusCode))
@@ -87,7 +87,7 @@ namespace PlatformInfoLibrary
                                     // the server's dateCreateTime is newer. This lookup uses
                                     // ordinal, case-sensitive Equals on strCpuName, separately
                                     // from CpuInfoComparer.
-                                    if (OverlapsName.ToList().Exists(x => x.strCpuName.Equals(AllName[i].strCpuName)))
+                                    if (OverlapsName.Exists(x => x.strCpuName.Equals(AllName[i].strCpuName)))
                                     {
                                         CpuInfo oServerCpuInfo = oServerCpu.CpuList.FirstOrDefault(x => x.strCpuName.Equals(AllName[i].strCpuName));
                                         if (oServerCpuInfo != null && oServerCpuInfo.dateCreateTime > AllName[i].dateCreateTime)
@@ -135,7 +135,7 @@ namespace PlatformInfoLibrary
                 if (Tool.CheckInternetConnection("http://www.microsoft.com"))
                 {
                     Vga oServerVga = new Vga();
-                    string strStatusCode = "";
+                    string strStatusCode;
                     if (Tool.Get(strServer + strVgaListUrl, out strCpuStringFormEmbeded, out strStatusCode))
                     {
                         VgaServer oServer = JasonLibrary.JsonControl.GetJsonObj<VgaServer>(strCpuStringFormEmbeded);
@@ -158,7 +158,7 @@ namespace PlatformInfoLibrary
                             {
                                 for (int i = 0; i < AllName.Count(); i++)
                                 {
-                                    if (OverlapsName.ToList().Exists(x => x.strVgaName.Equals(AllName[i].strVgaName)))
+                                    if (OverlapsName.Exists(x => x.strVgaName.Equals(AllName[i].strVgaName)))
                                     {
                                         VgaInfo oServerCpuInfo = oServerVga.VgaList.FirstOrDefault(x => x.strVgaName.Equals(AllName[i].strVgaName));
                                         if (oServerCpuInfo != null && oServerCpuInfo.dateCreateTime > AllName[i].dateCreateTime)
@@ -203,7 +203,7 @@ namespace PlatformInfoLibrary
                 if (Tool.CheckInternetConnection("http://www.microsoft.com"))
                 {
                     Hdr oServerHdr = new Hdr();
-                    string strStatusCode = "";
+                    string strStatusCode;
                     if (Tool.Get(strServer + strHdrListUrl, out strCpuStringFormEmbeded, out strStatusCode))
                     {
                         HdrServer oServer = JasonLibrary.JsonControl.GetJsonObj<HdrServer>(strCpuStringFormEmbeded);
@@ -226,7 +226,7 @@ namespace PlatformInfoLibrary
                             {
                                 for (int i = 0; i < AllName.Count(); i++)
                                 {
-                                    if (OverlapsName.ToList().Exists(x => x.strVgaName.Equals(AllName[i].strVgaName)))
+                                    if (OverlapsName.Exists(x => x.strVgaName.Equals(AllName[i].strVgaName)))
                                     {
                                         HdrInfo oServerHdrInfo = oServerHdr.HdrList.FirstOrDefault(x => x.strVgaName.Equals(AllName[i].strVgaName));
                                         if (oServerHdrInfo != null && oServerHdrInfo.dateCreateTime > AllName[i].dateCreateTime)
@@ -460,8 +460,7 @@ namespace PlatformInfoLibrary
                     {
                         if (CompareFuzzyName(KeyWordList, HeadWordList, oCpuInfo.strCpuCompareName) == true)
                         {
-                            CpuInfo nextCpuInfo = oCpuInfo.CloneItem();
-                            oCpuInfolist.Add(nextCpuInfo);
+                            oCpuInfolist.Add(oCpuInfo.CloneItem());
                         }
                     }
                     oCpuInfolist = oCpuInfolist.OrderByDescending(x => x.nCpuPoint).ToList();
@@ -1325,8 +1324,6 @@ namespace PlatformInfoLibrary
 
                     PciLibrary pciLibrary = new PciLibrary();
 
-                    List<string> tmep_devicepaht = new List<string>();
-
                     foreach (string each_one in DevicePath)
                     {
                         List<PciLibrary.DeviceNodeInfo> node_list_2 = pciLibrary.GetPciInfoByPnpId(each_one);
@@ -1392,7 +1389,6 @@ namespace PlatformInfoLibrary
         private static List<string> GetDevicePath()
         {
             List<string> PnpID = new List<string>();
-            StringBuilder deviceList = new StringBuilder();
 
             try
             {
@@ -1525,7 +1521,7 @@ namespace PlatformInfoLibrary
                     {
                         // The native library is loaded on the first call, so only names that look
                         // like NVIDIA need LibNvEncCheck.dll to be present.
-                        if (Convert.ToBoolean(isNvEncSupport("")) == true)
+                        if (isNvEncSupport("") == true)
                         {
                             bVgaIsSupportHardwareEnecode = true;
                         }
@@ -1794,8 +1790,8 @@ namespace PlatformInfoLibrary
                 // returns Tool.Post's result, or false if serialization or posting throws.
                 string strFeedBackString = JasonLibrary.JsonControl.CreateJason(info);
 
-                string strOutputConentResult = "";
-                string strOutputAutDigest = "";
+                string strOutputConentResult;
+                string strOutputAutDigest;
 
                 bRet = Tool.Post(strServer + strFeedBackUrl, strFeedBackString, out strOutputConentResult, out strOutputAutDigest);
 
