@@ -124,21 +124,21 @@ namespace PlatformInfoLibrary
             bool bRet = false;
             try
             {
-                string strCpuStringFormEmbeded = "";
+                string strVgaStringFormEmbeded = "";
                 Parameter.Vga oLocalVgaFromEmb = new Vga();
-                Tool.GetEmbeddedResourceString(ref strCpuStringFormEmbeded, "PlatformInfoLibrary.e_v.avm",true);
-                if (!string.IsNullOrWhiteSpace(strCpuStringFormEmbeded))
+                Tool.GetEmbeddedResourceString(ref strVgaStringFormEmbeded, "PlatformInfoLibrary.e_v.avm",true);
+                if (!string.IsNullOrWhiteSpace(strVgaStringFormEmbeded))
                 {
-                    oLocalVgaFromEmb = JasonLibrary.JsonControl.GetJsonObj<Vga>(strCpuStringFormEmbeded);
+                    oLocalVgaFromEmb = JasonLibrary.JsonControl.GetJsonObj<Vga>(strVgaStringFormEmbeded);
                 }
 
                 if (Tool.CheckInternetConnection("http://www.microsoft.com"))
                 {
                     Vga oServerVga = new Vga();
                     string strStatusCode;
-                    if (Tool.Get(strServer + strVgaListUrl, out strCpuStringFormEmbeded, out strStatusCode))
+                    if (Tool.Get(strServer + strVgaListUrl, out strVgaStringFormEmbeded, out strStatusCode))
                     {
-                        VgaServer oServer = JasonLibrary.JsonControl.GetJsonObj<VgaServer>(strCpuStringFormEmbeded);
+                        VgaServer oServer = JasonLibrary.JsonControl.GetJsonObj<VgaServer>(strVgaStringFormEmbeded);
                         oServerVga.VgaList = oServer?.Data;
                         if (oServerVga != null && oServerVga.VgaList != null)
                         {
@@ -160,10 +160,10 @@ namespace PlatformInfoLibrary
                                 {
                                     if (OverlapsName.Exists(x => x.strVgaName.Equals(AllName[i].strVgaName)))
                                     {
-                                        VgaInfo oServerCpuInfo = oServerVga.VgaList.FirstOrDefault(x => x.strVgaName.Equals(AllName[i].strVgaName));
-                                        if (oServerCpuInfo != null && oServerCpuInfo.dateCreateTime > AllName[i].dateCreateTime)
+                                        VgaInfo oServerVgaInfo = oServerVga.VgaList.FirstOrDefault(x => x.strVgaName.Equals(AllName[i].strVgaName));
+                                        if (oServerVgaInfo != null && oServerVgaInfo.dateCreateTime > AllName[i].dateCreateTime)
                                         {
-                                            AllName[i] = oServerCpuInfo.CloneItem();
+                                            AllName[i] = oServerVgaInfo.CloneItem();
                                         }
                                     }
                                 }
@@ -192,21 +192,21 @@ namespace PlatformInfoLibrary
             bool bRet = false;
             try
             {
-                string strCpuStringFormEmbeded = "";
+                string strHdrStringFormEmbeded = "";
                 Parameter.Hdr oLocalHdrFromEmb = new Hdr();
-                Tool.GetEmbeddedResourceString(ref strCpuStringFormEmbeded, "PlatformInfoLibrary.e_h.avm",true);
-                if (!string.IsNullOrWhiteSpace(strCpuStringFormEmbeded))
+                Tool.GetEmbeddedResourceString(ref strHdrStringFormEmbeded, "PlatformInfoLibrary.e_h.avm",true);
+                if (!string.IsNullOrWhiteSpace(strHdrStringFormEmbeded))
                 {
-                    oLocalHdrFromEmb = JasonLibrary.JsonControl.GetJsonObj<Hdr>(strCpuStringFormEmbeded);
+                    oLocalHdrFromEmb = JasonLibrary.JsonControl.GetJsonObj<Hdr>(strHdrStringFormEmbeded);
                 }
 
                 if (Tool.CheckInternetConnection("http://www.microsoft.com"))
                 {
                     Hdr oServerHdr = new Hdr();
                     string strStatusCode;
-                    if (Tool.Get(strServer + strHdrListUrl, out strCpuStringFormEmbeded, out strStatusCode))
+                    if (Tool.Get(strServer + strHdrListUrl, out strHdrStringFormEmbeded, out strStatusCode))
                     {
-                        HdrServer oServer = JasonLibrary.JsonControl.GetJsonObj<HdrServer>(strCpuStringFormEmbeded);
+                        HdrServer oServer = JasonLibrary.JsonControl.GetJsonObj<HdrServer>(strHdrStringFormEmbeded);
                         oServerHdr.HdrList = oServer?.Data;
 
                         if (oServerHdr != null && oServerHdr.HdrList != null)
