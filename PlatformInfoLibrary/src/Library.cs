@@ -56,10 +56,10 @@ namespace PlatformInfoLibrary
                 if (Tool.CheckInternetConnection("http://www.microsoft.com"))
                 {
                     Cpu oServerCpu = new Cpu();
-                    string strStatusCode;
+                    string strErrorMessage;
                     // The embedded text has already been parsed, so its variable is reused to
                     // receive the server response.
-                    if (Tool.Get(strServer + strCpuListUrl, out strCpuStringFormEmbeded, out strStatusCode))
+                    if (Tool.Get(strServer + strCpuListUrl, out strCpuStringFormEmbeded, out strErrorMessage))
                     {
                         CpuServer oServer = JasonLibrary.JsonControl.GetJsonObj<CpuServer>(strCpuStringFormEmbeded);
                         oServerCpu.CpuList = oServer?.Data;
@@ -135,8 +135,8 @@ namespace PlatformInfoLibrary
                 if (Tool.CheckInternetConnection("http://www.microsoft.com"))
                 {
                     Vga oServerVga = new Vga();
-                    string strStatusCode;
-                    if (Tool.Get(strServer + strVgaListUrl, out strVgaStringFormEmbeded, out strStatusCode))
+                    string strErrorMessage;
+                    if (Tool.Get(strServer + strVgaListUrl, out strVgaStringFormEmbeded, out strErrorMessage))
                     {
                         VgaServer oServer = JasonLibrary.JsonControl.GetJsonObj<VgaServer>(strVgaStringFormEmbeded);
                         oServerVga.VgaList = oServer?.Data;
@@ -203,8 +203,8 @@ namespace PlatformInfoLibrary
                 if (Tool.CheckInternetConnection("http://www.microsoft.com"))
                 {
                     Hdr oServerHdr = new Hdr();
-                    string strStatusCode;
-                    if (Tool.Get(strServer + strHdrListUrl, out strHdrStringFormEmbeded, out strStatusCode))
+                    string strErrorMessage;
+                    if (Tool.Get(strServer + strHdrListUrl, out strHdrStringFormEmbeded, out strErrorMessage))
                     {
                         HdrServer oServer = JasonLibrary.JsonControl.GetJsonObj<HdrServer>(strHdrStringFormEmbeded);
                         oServerHdr.HdrList = oServer?.Data;
@@ -312,12 +312,12 @@ namespace PlatformInfoLibrary
                 {
                     foreach (CpuInfo oCpuInfo in oCpu.CpuList)
                     {
-                        double nNumber = 0;
+                        double dSimilarPoint = 0;
                         // An exact pass discards the scored candidates gathered so far and returns
                         // just that entry, whose nCpuSimilarPoint is whatever the clone carried.
                         // Otherwise every entry is kept with its score, so the result is as long
                         // as the spec list.
-                        if (CompareName(cUserCpuCompare, oCpuInfo.strCpuCompareName, ref nNumber) == true)
+                        if (CompareName(cUserCpuCompare, oCpuInfo.strCpuCompareName, ref dSimilarPoint) == true)
                         {
                             oCpuNumberList.Clear();
                             oCpuNumberList.Add(oCpuInfo.CloneItem());
@@ -328,7 +328,7 @@ namespace PlatformInfoLibrary
                             CpuInfo oNextCpuInfo = oCpuInfo.CloneItem();
                             // The score is set on the copy, so the shared spec list keeps its own
                             // values.
-                            oNextCpuInfo.nCpuSimilarPoint = nNumber;
+                            oNextCpuInfo.nCpuSimilarPoint = dSimilarPoint;
                             oCpuNumberList.Add(oNextCpuInfo);
                         }
                     }
@@ -417,8 +417,8 @@ namespace PlatformInfoLibrary
                 {
                     foreach (CpuInfo oCpuInfo in cpuList)
                     {
-                        double nNumber = 0;
-                        if (CompareName(cUserCpuCompare, oCpuInfo.strCpuCompareName, ref nNumber) == true)
+                        double dSimilarPoint = 0;
+                        if (CompareName(cUserCpuCompare, oCpuInfo.strCpuCompareName, ref dSimilarPoint) == true)
                         {
                             oCpuNumberList.Clear();
                             oCpuNumberList.Add(oCpuInfo.CloneItem());
@@ -427,7 +427,7 @@ namespace PlatformInfoLibrary
                         else
                         {
                             CpuInfo oNextCpuInfo = oCpuInfo.CloneItem();
-                            oNextCpuInfo.nCpuSimilarPoint = nNumber;
+                            oNextCpuInfo.nCpuSimilarPoint = dSimilarPoint;
                             oCpuNumberList.Add(oNextCpuInfo);
                         }
                     }
@@ -480,7 +480,7 @@ namespace PlatformInfoLibrary
         {
             string[] strNameA = _strNameA.Split(' ');
             string[] strNameB = _strNameB.Split(' ');
-            double nGetPoint = 0;
+            double dGetPoint = 0;
             foreach (string strA in strNameA)
             {
                 if (string.IsNullOrWhiteSpace(strA))
@@ -498,7 +498,7 @@ namespace PlatformInfoLibrary
 
                     if (strNewB.Equals(strNewA, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        nGetPoint = nGetPoint + 1;
+                        dGetPoint = dGetPoint + 1;
                         break;
                     }
                     else
@@ -508,14 +508,14 @@ namespace PlatformInfoLibrary
                             if (strNewB.Length != 0)
                             {
                                 double cmpPoint = (strNewA.Length * 10.0 / strNewB.Length);
-                                nGetPoint = nGetPoint + cmpPoint / 10.0;
+                                dGetPoint = dGetPoint + cmpPoint / 10.0;
                             }
                         }
                     }
                 }
             }
 
-            if (nGetPoint == strNameA.Length || nGetPoint >= strNameA.Length * 0.9)
+            if (dGetPoint == strNameA.Length || dGetPoint >= strNameA.Length * 0.9)
             {
                 return true;
             }
@@ -531,13 +531,13 @@ namespace PlatformInfoLibrary
         /// of B, ignoring case, adds 1 and stops scanning B. A token of A contained in a longer
         /// token of B adds len(A)/len(B) for every such B token. The result is true only when the
         /// total reaches the number of pieces A splits into. On false the total goes out through
-        /// nCompareNumber; on true, nCompareNumber is left as the caller set it.
+        /// dCompareNumber; on true, dCompareNumber is left as the caller set it.
         /// </summary>
-        private static bool CompareName(string _strNameA, string _strNameB,ref double nCompareNumber)
+        private static bool CompareName(string _strNameA, string _strNameB,ref double dCompareNumber)
         {
             string[] strNameA = _strNameA.Split(' ');
             string[] strNameB = _strNameB.Split(' ');
-            double nGetPoint = 0;
+            double dGetPoint = 0;
             foreach (string strA in strNameA)
             {
                 if (string.IsNullOrWhiteSpace(strA))
@@ -555,7 +555,7 @@ namespace PlatformInfoLibrary
 
                     if (strNewB.Equals(strNewA, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        nGetPoint = nGetPoint + 1;
+                        dGetPoint = dGetPoint + 1;
                         break;
                     }
                     else
@@ -565,7 +565,7 @@ namespace PlatformInfoLibrary
                             if (strNewB.Length != 0)
                             {
                                 double cmpPoint = (strNewA.Length * 10.0 / strNewB.Length);
-                                nGetPoint = nGetPoint + cmpPoint / 10.0;
+                                dGetPoint = dGetPoint + cmpPoint / 10.0;
                             }
                         }
                     }
@@ -577,9 +577,9 @@ namespace PlatformInfoLibrary
             // CleanNonWordInput leaves these tokens as they are. Every piece from Split counts
             // toward the threshold, including empty ones skipped above, so a doubled space in A
             // raises the bar by one.
-            if (nGetPoint < strNameA.Length)
+            if (dGetPoint < strNameA.Length)
             {
-                nCompareNumber = nGetPoint;
+                dCompareNumber = dGetPoint;
                 return false;
             }
             else
@@ -711,11 +711,11 @@ namespace PlatformInfoLibrary
             {
                 // Both products are formed in int before widening. 3840 × 2160 × 32 = 265,420,800
                 // stays below int.MaxValue, but larger inputs would overflow int before the cast.
-                int nTmpSpeed = AbilityTool.MemorySpeedTest((UInt64)(nResolution * nColorSize), (UInt64)(nFps * nCopyTimes));
+                int nTestSpeed = AbilityTool.MemorySpeedTest((UInt64)(nResolution * nColorSize), (UInt64)(nFps * nCopyTimes));
                 // Negative results and exceptions both come back as 0.
-                if (nTmpSpeed > nRetSpeed)
+                if (nTestSpeed > nRetSpeed)
                 {
-                    nRetSpeed = nTmpSpeed;
+                    nRetSpeed = nTestSpeed;
                 }
             }
             catch (Exception)
@@ -800,11 +800,11 @@ namespace PlatformInfoLibrary
                         // Otherwise, a token whose first run of digits is above 100 and below
                         // nVersion marks the CPU as older. With nVersion 8000, "7700" qualifies
                         // and "8700" does not.
-                        foreach (string strTemp in strCompare.Split(' '))
+                        foreach (string strToken in strCompare.Split(' '))
                         {
-                            string strT = Regex.Match(strTemp, @"\d+").Value;
+                            string strDigits = Regex.Match(strToken, @"\d+").Value;
                             int nValue = 0;
-                            if (int.TryParse(strT, out nValue))
+                            if (int.TryParse(strDigits, out nValue))
                             {
                                 if (nValue > 100 && nValue < nVersion)
                                 {
@@ -981,23 +981,23 @@ namespace PlatformInfoLibrary
         /// VGA spec list is loaded. Cards with blank names are skipped, so indexes need not line up
         /// with the card list.
         /// </summary>
-        private static List<VgaInfo> GetDisplayCardPoint(List<DisplayCardPoint.DisplayCardInfo> _strUserDisplayCardList)
+        private static List<VgaInfo> GetDisplayCardPoint(List<DisplayCardPoint.DisplayCardInfo> _oUserDisplayCardList)
         {
             List<VgaInfo> oVgaNumberList = new List<VgaInfo>();
             try
             {
-                foreach (DisplayCardPoint.DisplayCardInfo strUserDisplayCardInfo in _strUserDisplayCardList)
+                foreach (DisplayCardPoint.DisplayCardInfo oUserDisplayCardInfo in _oUserDisplayCardList)
                 {
                     List<VgaInfo> oGetVgaList = new List<VgaInfo>();
-                    if (!string.IsNullOrWhiteSpace(strUserDisplayCardInfo.strDisplayCardName))
+                    if (!string.IsNullOrWhiteSpace(oUserDisplayCardInfo.strDisplayCardName))
                     {
-                        string cUserVgaCompare = Tool.UpdateNameToCompareName(strUserDisplayCardInfo.strDisplayCardName);
+                        string cUserVgaCompare = Tool.UpdateNameToCompareName(oUserDisplayCardInfo.strDisplayCardName);
                         if (oVga!=null&&oVga.VgaList != null && oVga.VgaList.Count > 0)
                         {
                             foreach (VgaInfo oVgaInfo in oVga.VgaList)
                             {
-                                double nNumber = 0;
-                                if (CompareName(cUserVgaCompare, oVgaInfo.strVgaCompareName, ref nNumber) == true)
+                                double dSimilarPoint = 0;
+                                if (CompareName(cUserVgaCompare, oVgaInfo.strVgaCompareName, ref dSimilarPoint) == true)
                                 {
                                     oGetVgaList.Clear();
                                     oGetVgaList.Add(oVgaInfo.CloneItem());
@@ -1005,9 +1005,9 @@ namespace PlatformInfoLibrary
                                 }
                                 else
                                 {
-                                    VgaInfo oNextCpuInfo = oVgaInfo.CloneItem();
-                                    oNextCpuInfo.nVgaSimilarPoint = nNumber;
-                                    oGetVgaList.Add(oNextCpuInfo);
+                                    VgaInfo oNextVgaInfo = oVgaInfo.CloneItem();
+                                    oNextVgaInfo.nVgaSimilarPoint = dSimilarPoint;
+                                    oGetVgaList.Add(oNextVgaInfo);
                                 }
                             }
                             // Sorting by nVgaSimilarPoint picks the closest name even when no
@@ -1148,15 +1148,15 @@ namespace PlatformInfoLibrary
                 }
                 foreach (UsbController controller in oUsbLibrary.GetCurrentUsbController())
                 {
-                    USB_INFO TmpUsbController = new USB_INFO();
-                    TmpUsbController.strDriverVersion = controller.DriverVersion;
-                    TmpUsbController.strDevicePnpid = oUsbLibrary.GetID(controller);
-                    TmpUsbController.strCurrentVersionDate = controller.DriverDate;
+                    USB_INFO oUsbInfo = new USB_INFO();
+                    oUsbInfo.strDriverVersion = controller.DriverVersion;
+                    oUsbInfo.strDevicePnpid = oUsbLibrary.GetID(controller);
+                    oUsbInfo.strCurrentVersionDate = controller.DriverDate;
                     // The caption falls back from Name to DeviceDescription to "Unknown".
-                    TmpUsbController.strCaption = string.IsNullOrWhiteSpace(controller.Name) ? (string.IsNullOrWhiteSpace(controller.DeviceDescription) ? "Unknown" : controller.DeviceDescription) : controller.Name;
-                    TmpUsbController.eManufacturer = GetUsbManufacturer(TmpUsbController.strDevicePnpid);
-                    TmpUsbController.bSupportUsb30 = oUsbLibrary.IsControllerSupportUsb30Upper(controller);
-                    CurrentUsbControllerInfolist.Add(TmpUsbController);
+                    oUsbInfo.strCaption = string.IsNullOrWhiteSpace(controller.Name) ? (string.IsNullOrWhiteSpace(controller.DeviceDescription) ? "Unknown" : controller.DeviceDescription) : controller.Name;
+                    oUsbInfo.eManufacturer = GetUsbManufacturer(oUsbInfo.strDevicePnpid);
+                    oUsbInfo.bSupportUsb30 = oUsbLibrary.IsControllerSupportUsb30Upper(controller);
+                    CurrentUsbControllerInfolist.Add(oUsbInfo);
                 }
             }
             catch (Exception)
@@ -1178,13 +1178,13 @@ namespace PlatformInfoLibrary
                 // Reset first, so a failure leaves blank fields instead of a previous board's
                 // data.
                 MotherBoardInfo = new MOTHERBOARD_INFO();
-                PciLibrary mLibrary = new PciLibrary();
-                PciLibrary.BaseBoardInfo BorardInfo = mLibrary.GetBaseBoard();
+                PciLibrary oPciLibrary = new PciLibrary();
+                PciLibrary.BaseBoardInfo BorardInfo = oPciLibrary.GetBaseBoard();
                 MotherBoardInfo.strManufacturer = BorardInfo.strManufacturer;
                 MotherBoardInfo.strProductName = BorardInfo.strProductName;
                 MotherBoardInfo.strVersion = BorardInfo.strVersion;
-                MotherBoardInfo.strBIOSVersion = mLibrary.GetBiosVersion();
-                mLibrary.GetAllPciInfo();
+                MotherBoardInfo.strBIOSVersion = oPciLibrary.GetBiosVersion();
+                oPciLibrary.GetAllPciInfo();
             }
             catch (Exception)
             {
@@ -1234,13 +1234,13 @@ namespace PlatformInfoLibrary
                     // exception, such as a slot with no CurrentUsage value failing the ushort
                     // unboxing, ends the enumeration and returns the count so far.
                     using ManagementObjectCollection oCollection = objcSearcher.Get();
-                    foreach (ManagementObject wmi_HD in oCollection)
+                    foreach (ManagementObject oSlot in oCollection)
                     {
 
-                        if (wmi_HD.GetPropertyValue("SlotDesignation") != null)
+                        if (oSlot.GetPropertyValue("SlotDesignation") != null)
                         {
-                            string strSlotDesignation = wmi_HD.GetPropertyValue("SlotDesignation") as string;
-                            ushort usCurrentUsage = (ushort)wmi_HD.GetPropertyValue("CurrentUsage");
+                            string strSlotDesignation = oSlot.GetPropertyValue("SlotDesignation") as string;
+                            ushort usCurrentUsage = (ushort)oSlot.GetPropertyValue("CurrentUsage");
                             if (strSlotDesignation.ToLower().Contains("pci") && !strSlotDesignation.ToLower().Contains("pciex"))
                             {
                                 nPciSlotCount = nPciSlotCount + 1;
@@ -1271,13 +1271,13 @@ namespace PlatformInfoLibrary
                 try
                 {
                     using ManagementObjectCollection oCollection = objcSearcher.Get();
-                    foreach (ManagementObject wmi_HD in oCollection)
+                    foreach (ManagementObject oSlot in oCollection)
                     {
 
-                        if (wmi_HD.GetPropertyValue("SlotDesignation") != null)
+                        if (oSlot.GetPropertyValue("SlotDesignation") != null)
                         {
-                            string strSlotDesignation = wmi_HD.GetPropertyValue("SlotDesignation") as string;
-                            ushort usCurrentUsage = (ushort)wmi_HD.GetPropertyValue("CurrentUsage");
+                            string strSlotDesignation = oSlot.GetPropertyValue("SlotDesignation") as string;
+                            ushort usCurrentUsage = (ushort)oSlot.GetPropertyValue("CurrentUsage");
                             // Only x4, x8 and x16 designations count, and only when CurrentUsage
                             // reports the slot as in use; a plain "pciex1" does not match.
                             if (strSlotDesignation.ToLower().Contains("pciex16") || strSlotDesignation.ToLower().Contains("pciex4") || strSlotDesignation.ToLower().Contains("pciex8"))
@@ -1326,9 +1326,9 @@ namespace PlatformInfoLibrary
 
                     foreach (string each_one in DevicePath)
                     {
-                        List<PciLibrary.DeviceNodeInfo> node_list_2 = pciLibrary.GetPciInfoByPnpId(each_one);
+                        List<PciLibrary.DeviceNodeInfo> oDeviceNodeList = pciLibrary.GetPciInfoByPnpId(each_one);
 
-                        foreach (PciLibrary.DeviceNodeInfo one in node_list_2)
+                        foreach (PciLibrary.DeviceNodeInfo one in oDeviceNodeList)
                         {
                             Node_List.Add(one);
                         }
@@ -1397,21 +1397,21 @@ namespace PlatformInfoLibrary
                 {
 
                     using ManagementObjectCollection oCollection = objcSearcher.Get();
-                    foreach (ManagementObject wmi_HD in oCollection)
+                    foreach (ManagementObject oEntity in oCollection)
                     {
 
                         // Keeps the DeviceID of each PnP entity with any HardwareID containing
                         // "PCI", ignoring case. An exception mid-enumeration returns the IDs
                         // gathered so far.
-                        if (wmi_HD.GetPropertyValue("HardwareID") != null)
+                        if (oEntity.GetPropertyValue("HardwareID") != null)
                         {
-                            string[] tmp_string = wmi_HD.GetPropertyValue("HardwareID") as string[];
-                            if (tmp_string != null && tmp_string.Count() > 0)
+                            string[] strHardwareIds = oEntity.GetPropertyValue("HardwareID") as string[];
+                            if (strHardwareIds != null && strHardwareIds.Count() > 0)
                             {
-                                if (tmp_string.ToList().Exists(x => x.ToUpper().Contains("PCI")))
+                                if (strHardwareIds.ToList().Exists(x => x.ToUpper().Contains("PCI")))
                                 {
-                                    string one_string = wmi_HD.GetPropertyValue("DeviceID") as string;
-                                    PnpID.Add(one_string);
+                                    string strDeviceId = oEntity.GetPropertyValue("DeviceID") as string;
+                                    PnpID.Add(strDeviceId);
                                 }
                             }
                         }
@@ -1667,12 +1667,12 @@ namespace PlatformInfoLibrary
                     try
                     {
                         PciLibrary pciLibrary = new PciLibrary();
-                        List<PciLibrary.DeviceNodeInfo> node_list_2 = pciLibrary.GetAllPciInfo();
+                        List<PciLibrary.DeviceNodeInfo> oDeviceNodeList = pciLibrary.GetAllPciInfo();
                         try
                         {
                             // Contains is ordinal and case-sensitive, so InstanceId must carry the
                             // upper-case VEN_/DEV_ form used in the list.
-                            foreach (PciLibrary.DeviceNodeInfo x in node_list_2.Where(x => !string.IsNullOrWhiteSpace(x.InstanceId) && IntelThunderbolt3SupportList.Any(y => x.InstanceId.Contains(y))))
+                            foreach (PciLibrary.DeviceNodeInfo x in oDeviceNodeList.Where(x => !string.IsNullOrWhiteSpace(x.InstanceId) && IntelThunderbolt3SupportList.Any(y => x.InstanceId.Contains(y))))
                             {
                                 if (!string.IsNullOrWhiteSpace(x.InstanceId))
                                 {
@@ -1713,12 +1713,12 @@ namespace PlatformInfoLibrary
                     {
                         try
                         {
-                            string[] s1 = pSObject.Properties["HardwareID"].Value as string[];
-                            if (s1 != null && s1.Count() > 0)
+                            string[] strHardwareIds = pSObject.Properties["HardwareID"].Value as string[];
+                            if (strHardwareIds != null && strHardwareIds.Count() > 0)
                             {
                                 // Each device contributes at most one ID: its first HardwareID
                                 // containing a listed entry, compared case-sensitively.
-                                IEnumerable<String> Supports = s1.ToList().Where(x => !string.IsNullOrWhiteSpace(x) && IntelThunderbolt3SupportList.Any(y => x.Contains(y)));
+                                IEnumerable<String> Supports = strHardwareIds.ToList().Where(x => !string.IsNullOrWhiteSpace(x) && IntelThunderbolt3SupportList.Any(y => x.Contains(y)));
                                 if (Supports != null && Supports.Count() > 0)
                                 {
                                     strInstanceIdList.Add(Supports.FirstOrDefault(x => !string.IsNullOrWhiteSpace(x) && IntelThunderbolt3SupportList.Any(y => x.Contains(y))));
@@ -1791,9 +1791,9 @@ namespace PlatformInfoLibrary
                 string strFeedBackString = JasonLibrary.JsonControl.CreateJason(info);
 
                 string strOutputConentResult;
-                string strOutputAutDigest;
+                string strOutputErrorMessage;
 
-                bRet = Tool.Post(strServer + strFeedBackUrl, strFeedBackString, out strOutputConentResult, out strOutputAutDigest);
+                bRet = Tool.Post(strServer + strFeedBackUrl, strFeedBackString, out strOutputConentResult, out strOutputErrorMessage);
 
             }
             catch
