@@ -24,14 +24,14 @@ namespace PlatformInfoLibrary
                     return null;
                 }
 
-                int index1 = _strSourceString.IndexOf("(");
-                int index2 = _strSourceString.IndexOf(")");
+                int nOpenIndex = _strSourceString.IndexOf("(");
+                int nCloseIndex = _strSourceString.IndexOf(")");
 
                 // Stops when no ")" follows the first "(", so ") x (" is returned unchanged.
-                if (index1 >= 0 && index2 >= 0 && index2 > index1)
+                if (nOpenIndex >= 0 && nCloseIndex >= 0 && nCloseIndex > nOpenIndex)
                 {
-                    string temp = _strSourceString.Substring(index1, (index2-index1+1));
-                    _strSourceString = RemoveParentheses(_strSourceString.Replace(temp, ""));
+                    string strParentheses = _strSourceString.Substring(nOpenIndex, (nCloseIndex-nOpenIndex+1));
+                    _strSourceString = RemoveParentheses(_strSourceString.Replace(strParentheses, ""));
                 }
 
                 return _strSourceString;
@@ -211,26 +211,26 @@ namespace PlatformInfoLibrary
             Assembly currentAssembly = Assembly.GetExecutingAssembly();
             Stream stream = null;
 
-            string strFliieNmame = "";
+            string strResourceName = "";
             // Substring match: the first manifest name containing fileName wins, so a short name
             // can pick the wrong resource.
             foreach (var resourceName in currentAssembly.GetManifestResourceNames())
             {
                 if (resourceName.Contains(fileName))
                 {
-                    strFliieNmame = resourceName;
+                    strResourceName = resourceName;
                     break;
                 }
             }
 
-            if (strFliieNmame.Equals(""))
+            if (strResourceName.Equals(""))
             {
                 return null;
             }
 
             try
             {
-                stream = currentAssembly.GetManifestResourceStream(strFliieNmame);
+                stream = currentAssembly.GetManifestResourceStream(strResourceName);
             }
             catch (Exception ex)
             {
@@ -259,11 +259,11 @@ namespace PlatformInfoLibrary
             {
                 string[] splitName = System.Text.RegularExpressions.Regex.Replace(RemoveParentheses(inputName).Replace("[","").Replace("]",""), @"[^\w\.\+]", " ").Split(' ');
                 string cleanName = "";
-                foreach (string strTmp in splitName)
+                foreach (string strPart in splitName)
                 {
-                    if (!string.IsNullOrWhiteSpace(strTmp))
+                    if (!string.IsNullOrWhiteSpace(strPart))
                     {
-                        cleanName += strTmp + " ";
+                        cleanName += strPart + " ";
                     }
                 }
 
