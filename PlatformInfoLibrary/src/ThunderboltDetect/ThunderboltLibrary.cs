@@ -24,7 +24,7 @@ namespace PlatformInfoLibrary.ThunderboltDetect
         /// Holds one watcher per entry of WMIConsts.Events.QueryString. More than five queries
         /// would overflow the array while the watchers are being created.
         /// </summary>
-        private ManagementEventWatcher[] watcher = new ManagementEventWatcher[5];
+        private ManagementEventWatcher[] watcher = new ManagementEventWatcher[WMIConsts.Events.MAX_EVENT_WATCHERS];
         internal delegate void IncomingEventHandler();
 
         internal delegate void ServiceInstableHandler(WMIConsts.Events.InstabilityReasons e);
@@ -433,7 +433,7 @@ namespace PlatformInfoLibrary.ThunderboltDetect
 
             try
             {
-                controller.SupportsExGpu = (bool) managementObject["SupportsExternalGpu"];
+                controller.SupportsExGpu = (bool) managementObject[WMIConsts.ControllerDetails.Fields.SupportsExternalGpu];
             }
             catch
             {
@@ -897,7 +897,7 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             // Same conversion from the service's 1-based position to the 0-based PositionInChain
             // used by the store.
             device.PositionInChain = (uint)managementObject[WMIConsts.Device.Fields.PositionInChain] - 1;
-            device.ExternalGpu = (bool)managementObject["IsExternalGpu"];
+            device.ExternalGpu = (bool)managementObject[WMIConsts.Device.Fields.IsExternalGpu];
         }
 
         internal static bool Is64BitSystem()
