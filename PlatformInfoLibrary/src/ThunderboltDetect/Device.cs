@@ -51,18 +51,18 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             }
         }
 
-        private DeviceType t;
+        private DeviceType type;
 
         /// <summary>
         /// TypeUpdater fires only on an actual change, after the new value is stored.
         /// </summary>
         internal DeviceType Type
         {
-            get { return t; }
+            get { return type; }
             set
             {
-                DeviceType previous = t;
-                t = value;
+                DeviceType previous = type;
+                type = value;
                 if (previous != value && TypeUpdater != null)
                 {
                     TypeUpdater(this);

@@ -605,10 +605,10 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             try
             {
                 int rCnt;
-                string devicesPath;
+                string error;
                 // The list is cleared only after the enumeration call returns, so a throwing call
                 // keeps the previous list. A null result leaves it empty and returns false.
-                ManagementObjectCollection managementObjects = WMIUtils.GetEnumeration(WMIConsts.ACLEntry.Path, out rCnt, null, null, 5, out devicesPath);
+                ManagementObjectCollection managementObjects = WMIUtils.GetEnumeration(WMIConsts.ACLEntry.Path, out rCnt, null, null, 5, out error);
                 dataStore.ClearAcl();
                 if (managementObjects == null)
                 {
@@ -975,8 +975,8 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             try
             {
                 int result;
-                string DevicesPath;
-                ManagementObjectCollection managementObjects = WMIUtils.GetEnumeration(WMIConsts.Device.Path, out result, null, null, 5, out DevicesPath);
+                string error;
+                ManagementObjectCollection managementObjects = WMIUtils.GetEnumeration(WMIConsts.Device.Path, out result, null, null, 5, out error);
                 // A count of zero or less also empties the device store. A failure in the catch
                 // path leaves the store unchanged.
                 if (result <= 0)
