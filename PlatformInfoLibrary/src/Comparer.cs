@@ -1,7 +1,5 @@
 using Parameter;
-using System;
 using System.Collections.Generic;
-using static PlatformInfoLibrary.Tool;
 
 namespace PlatformInfoLibrary
 {

@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -10,7 +9,6 @@ using System.Management.Automation;
 using System.ServiceProcess;
 using System.Text.RegularExpressions;
 using UsbInfoDll;
-using Microsoft.Win32;
 using PciInfoLibrary;
 using PlatformAbility;
 using Parameter;

@@ -1,16 +1,4 @@
 using System.Collections.Generic;
-
-
-
-using System.ServiceProcess;
-using System.Management;
-
-
-using System.Xml.Serialization;
-
-
-using Parameter;
-
 using PciInfoLibrary;
 
 namespace PlatformInfoLibrary

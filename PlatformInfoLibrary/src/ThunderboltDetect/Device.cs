@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Management;
 using System.ComponentModel;
 
 namespace PlatformInfoLibrary.ThunderboltDetect
