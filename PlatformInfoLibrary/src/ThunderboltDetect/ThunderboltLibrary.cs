@@ -81,7 +81,7 @@ namespace PlatformInfoLibrary.ThunderboltDetect
                 serviceInstableHandler = instabilityHandler;
             }
 
-            string wmiClass = WMIConsts.TBTPath;
+            string wmiScope = WMIConsts.TBTPath;
 
             // initialize event instances
             int cnt = 0;
@@ -89,7 +89,7 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             {
                 // A watcher of an earlier start is stopped before its slot is reused.
                 watcher[cnt]?.Stop();
-                watcher[cnt] = new ManagementEventWatcher(wmiClass, query);
+                watcher[cnt] = new ManagementEventWatcher(wmiScope, query);
                 watcher[cnt].EventArrived += OnEventArrived;
                 cnt++;
             }

@@ -60,13 +60,13 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             return new ManagementClass(mScope, mPath, null);
         }
 
-        internal static ManagementObject GetObject(ManagementScope scope, string fullPath, string obj, string instanceID)
+        internal static ManagementObject GetObject(ManagementScope scope, string fullPath, string className, string instanceID)
         {
             try
             {
                 ManagementPath managementPath = new ManagementPath()
                 {
-                    Path = $@"{fullPath}:{obj}.UUID='{instanceID}'"
+                    Path = $@"{fullPath}:{className}.UUID='{instanceID}'"
                 };
 
                 // Not disposed here: the caller uses the object.
@@ -82,11 +82,11 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             }
         }
 
-        internal static ManagementObjectCollection GetEnumeration(string obj, out int count, string query, string sort, int timeoutInSeconds, out string error)
+        internal static ManagementObjectCollection GetEnumeration(string className, out int count, string query, string sort, int timeoutInSeconds, out string error)
         {
             error = string.Empty;
 
-            ManagementObjectSearcher managementObjectSearcher = GetEnumerationInternal(obj, query, sort, timeoutInSeconds);
+            ManagementObjectSearcher managementObjectSearcher = GetEnumerationInternal(className, query, sort, timeoutInSeconds);
 
             try
             {
@@ -104,7 +104,7 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             }
         }
 
-        private static ManagementObjectSearcher GetEnumerationInternal(string obj, string query, string sort, int timeoutInSeconds)
+        private static ManagementObjectSearcher GetEnumerationInternal(string className, string query, string sort, int timeoutInSeconds)
         {
             // A null query or sort becomes empty, which drops the WHERE or ORDER BY clause.
             if (query == null)
@@ -119,18 +119,18 @@ namespace PlatformInfoLibrary.ThunderboltDetect
             }
 
             ManagementObjectSearcher result;
-            using (result = new ManagementObjectSearcher(WMIConsts.TBTPath, GetWMIString(obj, query, sort)))
+            using (result = new ManagementObjectSearcher(WMIConsts.TBTPath, GetWMIString(className, query, sort)))
             {
                 result.Options.Timeout = new TimeSpan(0, 0, timeoutInSeconds);  
                 return result;
             }
         }
 
-        private static string GetWMIString(string obj, string query, string sort)
+        private static string GetWMIString(string className, string query, string sort)
         {
-            // For example, obj "X", query "A=1" and sort "B" give "SELECT * FROM X WHERE A=1 ORDER
-            // BY B".
-            string text = SELECT_FROM + obj;
+            // For example, className "X", query "A=1" and sort "B" give "SELECT * FROM X WHERE A=1
+            // ORDER BY B".
+            string text = SELECT_FROM + className;
             if (!string.IsNullOrEmpty(query))
             {
                 text += WHERE + query;
