@@ -203,8 +203,7 @@ namespace VersionCheckerDll
 
                 if (oFile != null && oFile.Exists)
                 {
-                    double dizeSize = oFile.Length;
-                    bReturnValue = dizeSize == dTotalSize || dTotalSize == 0 || false;
+                    bReturnValue = oFile.Length == dTotalSize || dTotalSize == 0 || false;
                 }
             }
             catch { }

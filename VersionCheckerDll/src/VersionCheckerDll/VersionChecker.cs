@@ -71,8 +71,7 @@ namespace VersionCheckerDll
                                 {
                                     try
                                     {
-                                        List<DllInfo> olist = oUidList.ToList();
-                                        CheckAndUpdateUiDll(olist);
+                                        CheckAndUpdateUiDll(oUidList.ToList());
                                     }
                                     catch (Exception ex)
                                     {
@@ -82,8 +81,7 @@ namespace VersionCheckerDll
                                 {
                                     try
                                     {
-                                        List<DllInfo> olist = oDeviceList.ToList();
-                                        CheckAndUpdateDeviceController(olist);
+                                        CheckAndUpdateDeviceController(oDeviceList.ToList());
                                     }
                                     catch (Exception ex)
                                     {
@@ -93,8 +91,7 @@ namespace VersionCheckerDll
                                 {
                                     try
                                     {
-                                        List<DllInfo> olist = odllList.ToList();
-                                        CheckIsDevicePackageNeedUpdate(olist);
+                                        CheckIsDevicePackageNeedUpdate(odllList.ToList());
                                     }
                                     catch (Exception ex)
                                     {
