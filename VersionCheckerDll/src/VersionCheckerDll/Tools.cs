@@ -203,7 +203,7 @@ namespace VersionCheckerDll
 
                 if (oFile != null && oFile.Exists)
                 {
-                    bReturnValue = oFile.Length == dTotalSize || dTotalSize == 0 || false;
+                    bReturnValue = oFile.Length == dTotalSize || dTotalSize == 0;
                 }
             }
             catch { }
