@@ -47,7 +47,7 @@ namespace VersionCheckerDll
 
             if (Tools.CheckInternetConnection())
             {
-                var t1 = new Thread((o) =>
+                var oCheckThread = new Thread((o) =>
                 {
                     try
                     {
@@ -63,9 +63,9 @@ namespace VersionCheckerDll
                             oDllList = JsonControl.GetJsonObj<DllList>(strJsonText);
                             if (oDllList != null && oDllList.data != null && oDllList.data.Count > 0)
                             {
-                                var oDeviceList = oDllList.data.Where(x => x.category.Equals("DeviceController"));
+                                var oDeviceControllerList = oDllList.data.Where(x => x.category.Equals("DeviceController"));
                                 var oUidList = oDllList.data.Where(x => x.category.Equals("UiDll"));
-                                var odllList = oDllList.data.Where(x => x.category.Equals("DeviceDll"));
+                                var oDeviceDllList = oDllList.data.Where(x => x.category.Equals("DeviceDll"));
 
                                 if (oUidList != null && oUidList.Count() > 0)
                                 {
@@ -77,21 +77,21 @@ namespace VersionCheckerDll
                                     {
                                     }
                                 }
-                                if (oDeviceList != null && oDeviceList.Count() > 0)
+                                if (oDeviceControllerList != null && oDeviceControllerList.Count() > 0)
                                 {
                                     try
                                     {
-                                        CheckAndUpdateDeviceController(oDeviceList.ToList());
+                                        CheckAndUpdateDeviceController(oDeviceControllerList.ToList());
                                     }
                                     catch (Exception ex)
                                     {
                                     }
                                 }
-                                if (odllList != null && odllList.Count() > 0)
+                                if (oDeviceDllList != null && oDeviceDllList.Count() > 0)
                                 {
                                     try
                                     {
-                                        CheckIsDevicePackageNeedUpdate(odllList.ToList());
+                                        CheckIsDevicePackageNeedUpdate(oDeviceDllList.ToList());
                                     }
                                     catch (Exception ex)
                                     {
@@ -114,10 +114,10 @@ namespace VersionCheckerDll
                     }
                 });
 
-                t1.IsBackground = true;
-                t1.Start();
+                oCheckThread.IsBackground = true;
+                oCheckThread.Start();
                 window.ShowDialog();
-                t1.Join(60 * 1 * 1000);
+                oCheckThread.Join(60 * 1 * 1000);
             }
         }
 
@@ -235,10 +235,10 @@ namespace VersionCheckerDll
 
             try
             {
-                double dHaveDownLoadSize = 0;
+                double dDownloadPercent = 0;
                 double dDownloadSize = 0;
 
-                if (bIsTestMode || Tools.DownLoadBinFile(strFinalServiceUrl + info.path, strExtractPath + "\\" + DllName + ".zip", ref dHaveDownLoadSize, ref dDownloadSize))
+                if (bIsTestMode || Tools.DownLoadBinFile(strFinalServiceUrl + info.path, strExtractPath + "\\" + DllName + ".zip", ref dDownloadPercent, ref dDownloadSize))
                 {
                     if (!Tools.CheckFileSizeIsCorrect(double.Parse(info.size), strExtractPath + "\\" + DllName + ".zip"))
                     {
