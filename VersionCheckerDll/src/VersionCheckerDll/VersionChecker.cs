@@ -91,7 +91,7 @@ namespace VersionCheckerDll
                                 {
                                     try
                                     {
-                                        CheckIsDevicePackageNeedUpdate(oDeviceDllList.ToList());
+                                        CheckAndUpdateDeviceDll(oDeviceDllList.ToList());
                                     }
                                     catch (Exception ex)
                                     {
@@ -199,7 +199,7 @@ namespace VersionCheckerDll
         /// </summary>
         /// <param name="oDllList">DeviceController包的List，通过VersionChecker方法获得</param>
         /// <returns>是否执行成功（完成检测与升级操作）</returns>
-        private bool CheckIsDevicePackageNeedUpdate(List<DllInfo> oDllList)
+        private bool CheckAndUpdateDeviceDll(List<DllInfo> oDllList)
         {
             bool bReturnValue = false;
 
