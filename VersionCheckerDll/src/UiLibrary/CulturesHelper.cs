@@ -23,7 +23,6 @@ namespace UiLibrary
 
         public static void UpdateCulture(System.Windows.Window obj)
         {
-            List<ResourceDictionary> oList2 = new List<ResourceDictionary>();
             ResourceDictionary oDict2 = new ResourceDictionary();
 
             foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
@@ -38,8 +37,7 @@ namespace UiLibrary
 
             try
             {
-                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
-                StreamResourceInfo StreamInfo = new StreamResourceInfo();
+                StreamResourceInfo StreamInfo;
                 try
                 {
                     StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
@@ -63,7 +61,6 @@ namespace UiLibrary
 
         public static void UpdateCulture(UserControl obj)
         {
-            List<ResourceDictionary> oList2 = new List<ResourceDictionary>();
             ResourceDictionary oDict2 = new ResourceDictionary();
 
             foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
@@ -78,8 +75,7 @@ namespace UiLibrary
 
             try
             {
-                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
-                StreamResourceInfo StreamInfo = new StreamResourceInfo();
+                StreamResourceInfo StreamInfo;
                 try
                 {
                     StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
@@ -114,7 +110,6 @@ namespace UiLibrary
                 catch { }
             }
 
-            List<ResourceDictionary> oList2 = new List<ResourceDictionary>();
             ResourceDictionary oDict2 = new ResourceDictionary();
 
             foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
@@ -129,8 +124,7 @@ namespace UiLibrary
 
             try
             {
-                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
-                StreamResourceInfo StreamInfo = new StreamResourceInfo();
+                StreamResourceInfo StreamInfo;
                 try
                 {
                     StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
@@ -165,7 +159,6 @@ namespace UiLibrary
                 catch { }
             }
 
-            List<ResourceDictionary> oList2 = new List<ResourceDictionary>();
             ResourceDictionary oDict2 = new ResourceDictionary();
 
             foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
@@ -180,8 +173,7 @@ namespace UiLibrary
 
             try
             {
-                Uri uri = new Uri("pack://application:,,,/UiLibrary;component/CULTURE/en-US.xaml", UriKind.Absolute);
-                StreamResourceInfo StreamInfo = new StreamResourceInfo();
+                StreamResourceInfo StreamInfo;
                 try
                 {
                     StreamInfo = Application.GetResourceStream(new Uri("pack://application:,,,/UiLibrary;component/CULTURE/" + strCulture + ".xaml", UriKind.Absolute));
