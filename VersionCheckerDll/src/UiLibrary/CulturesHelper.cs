@@ -21,15 +21,15 @@ namespace UiLibrary
 
         private List<System.Globalization.CultureInfo> m_oCultureInfoList = new List<System.Globalization.CultureInfo>();
 
-        public static void UpdateCulture(System.Windows.Window obj)
+        public static void UpdateCulture(System.Windows.Window oWindow)
         {
-            ResourceDictionary oDict2 = new ResourceDictionary();
+            ResourceDictionary oCultureDict = new ResourceDictionary();
 
-            foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
+            foreach (ResourceDictionary rdDictionary in oWindow.Resources.MergedDictionaries.ToList())
             {
                 if (rdDictionary.Source != null && rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
-                    oDict2 = rdDictionary;
+                    oCultureDict = rdDictionary;
                     List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
                     break;
                 }
@@ -51,23 +51,23 @@ namespace UiLibrary
                 ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
 
                 // Cleared only once the new culture is loaded, so a failure keeps the old strings.
-                oDict2.MergedDictionaries.Clear();
-                oDict2.MergedDictionaries.Add(dict);
+                oCultureDict.MergedDictionaries.Clear();
+                oCultureDict.MergedDictionaries.Add(dict);
             }
             catch (Exception ex)
             {
             }
         }
 
-        public static void UpdateCulture(UserControl obj)
+        public static void UpdateCulture(UserControl oControl)
         {
-            ResourceDictionary oDict2 = new ResourceDictionary();
+            ResourceDictionary oCultureDict = new ResourceDictionary();
 
-            foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
+            foreach (ResourceDictionary rdDictionary in oControl.Resources.MergedDictionaries.ToList())
             {
                 if (rdDictionary.Source != null && rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
-                    oDict2 = rdDictionary;
+                    oCultureDict = rdDictionary;
                     List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
                     break;
                 }
@@ -89,15 +89,15 @@ namespace UiLibrary
                 ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
 
                 // Cleared only once the new culture is loaded, so a failure keeps the old strings.
-                oDict2.MergedDictionaries.Clear();
-                oDict2.MergedDictionaries.Add(dict);
+                oCultureDict.MergedDictionaries.Clear();
+                oCultureDict.MergedDictionaries.Add(dict);
             }
             catch (Exception ex)
             {
             }
         }
 
-        public static void UpdateCulture(System.Windows.Window obj, string strCulture)
+        public static void UpdateCulture(System.Windows.Window oWindow, string strCulture)
         {
             DirectoryInfo oDic = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\CULTURE");
 
@@ -110,13 +110,13 @@ namespace UiLibrary
                 catch { }
             }
 
-            ResourceDictionary oDict2 = new ResourceDictionary();
+            ResourceDictionary oCultureDict = new ResourceDictionary();
 
-            foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
+            foreach (ResourceDictionary rdDictionary in oWindow.Resources.MergedDictionaries.ToList())
             {
                 if (rdDictionary.Source != null && rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
-                    oDict2 = rdDictionary;
+                    oCultureDict = rdDictionary;
                     List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
                     break;
                 }
@@ -138,15 +138,15 @@ namespace UiLibrary
                 ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
 
                 // Cleared only once the new culture is loaded, so a failure keeps the old strings.
-                oDict2.MergedDictionaries.Clear();
-                oDict2.MergedDictionaries.Add(dict);
+                oCultureDict.MergedDictionaries.Clear();
+                oCultureDict.MergedDictionaries.Add(dict);
             }
             catch (Exception ex)
             {
             }
         }
 
-        public static void UpdateCulture(UserControl obj, string strCulture)
+        public static void UpdateCulture(UserControl oControl, string strCulture)
         {
             DirectoryInfo oDic = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\CULTURE");
 
@@ -159,13 +159,13 @@ namespace UiLibrary
                 catch { }
             }
 
-            ResourceDictionary oDict2 = new ResourceDictionary();
+            ResourceDictionary oCultureDict = new ResourceDictionary();
 
-            foreach (ResourceDictionary rdDictionary in obj.Resources.MergedDictionaries.ToList())
+            foreach (ResourceDictionary rdDictionary in oControl.Resources.MergedDictionaries.ToList())
             {
                 if (rdDictionary.Source != null && rdDictionary.Source.ToString().ToLower().Contains("dictionary.xaml"))
                 {
-                    oDict2 = rdDictionary;
+                    oCultureDict = rdDictionary;
                     List<ResourceDictionary> oList = rdDictionary.MergedDictionaries.ToList();
                     break;
                 }
@@ -187,8 +187,8 @@ namespace UiLibrary
                 ResourceDictionary dict = (ResourceDictionary)xamlReader.LoadAsync(StreamInfo.Stream);
 
                 // Cleared only once the new culture is loaded, so a failure keeps the old strings.
-                oDict2.MergedDictionaries.Clear();
-                oDict2.MergedDictionaries.Add(dict);
+                oCultureDict.MergedDictionaries.Clear();
+                oCultureDict.MergedDictionaries.Add(dict);
             }
             catch (Exception ex)
             {
